@@ -272,9 +272,8 @@ namespace PrileVel
             }
             else if (x.ints.Length != y.ints.Length)
             {
-                // This compares word counts only, without regard to sign, so for two negative
-                // values the longer one is reported as larger.
-                return x.ints.Length < y.ints.Length;
+                // For two negative values the longer one is the smaller.
+                return (x.ints.Length < y.ints.Length) != x.negative;
             }
             // The loop walks down from the top word and stops at the first word that differs, or
             // at word 0, which is then compared directly.
@@ -283,7 +282,7 @@ namespace PrileVel
                 i = i - 1;
             }
             while (i > 0 && x.ints[i] == y.ints[i]);
-            return x.ints[i] < y.ints[i];
+            return x.negative ? x.ints[i] > y.ints[i] : x.ints[i] < y.ints[i];
         }
         public static bool operator >(Integer x, Integer y)
         {
@@ -375,7 +374,7 @@ namespace PrileVel
             // recursing on equal magnitudes.
             if (x == (-y))
             {
-                return new Integer();
+                return new Integer(0);
             }
             // Mixed signs become a subtraction of magnitudes, so only same-sign operands reach the
             // word loop below.
@@ -437,13 +436,13 @@ namespace PrileVel
             y = new Integer(y);
             if (x == y)
             {
-                return new Integer();
+                return new Integer(0);
             }
             if (x.negative != y.negative)
             {
                 if (x.negative)
                 {
-                    return y + (-x);
+                    return -(y + (-x));
                 }
                 else
                 {
@@ -452,7 +451,7 @@ namespace PrileVel
             }
             // After this point x is at least as large as y, so the borrow loop never runs past x's
             // top word.
-            if (x < y)
+            if (+x < +y)
             {
                 return -(y - x);
             }
@@ -710,14 +709,14 @@ namespace PrileVel
             {
                 remains <<= 32;
                 remains.ints[0] = x.ints[i];
+                qutns <<= 32;
                 if (remains >= y)
                 {
-                    qutns <<= 32;
                     while (remains >= y)
                     {
                         ulong ee = div(remains, y);
                         Integer pp = ee * y;
-                        qutns.ints[0] = (uint)(ee & mask);
+                        qutns.ints[0] += (uint)(ee & mask);
                         remains = remains - pp;
                     }
                 }
@@ -739,7 +738,7 @@ namespace PrileVel
         }
         public static Integer operator %(Integer x, Integer y)
         {
-            if (x < y)
+            if (+x < +y)
             {
                 return x;
             }
@@ -942,13 +941,13 @@ namespace PrileVel
                 if ((ind = str.IndexOf("++")) > 0 || (ind = str.IndexOf("--")) > 0 || (ind = str.IndexOf("!!")) > 0)
                 {
                     int opind = str.Substring(0, ind).LastIndexOf(" ");
-                    return calculate(str.Substring(0, opind < 0 ? 0 : opind), calculate(str.Substring(opind < 0 ? 0 : opind, ind), str.Substring(ind, 2)), str.Substring(ind + 2));
+                    return calculate(str.Substring(0, opind < 0 ? 0 : opind), calculate(str.Substring(opind + 1, ind - opind - 1), str.Substring(ind, 2)), str.Substring(ind + 2));
                 }
                 else
                     if ((ind = str.IndexOf("!")) > 0)
                     {
                         int opind = str.Substring(0, ind).LastIndexOf(" ");
-                        return calculate(str.Substring(0, opind < 0 ? 0 : opind), calculate(str.Substring(opind < 0 ? 0 : opind, ind), str.Substring(ind, 1)), str.Substring(ind + 1));
+                        return calculate(str.Substring(0, opind < 0 ? 0 : opind), calculate(str.Substring(opind + 1, ind - opind - 1), str.Substring(ind, 1)), str.Substring(ind + 1));
                     }
                     else
                         if ((ind = str.IndexOf("AND")) > 0 || (ind = str.IndexOf("XOR")) > 0)
@@ -961,13 +960,13 @@ namespace PrileVel
                                 return calculate(str.Substring(0, ind), str.Substring(ind, 2), str.Substring(ind + 2));
                             }
                             else
-                                if (str.IndexOfAny(sign) > 0)
+                                if (str.IndexOfAny(sign, 1) > 0)
                                 {
                                     ind = -1;
                                     // Signs are searched from the end of the array: '-' first,
                                     // then '+', '_', '%', '/', '*', '^'. So operators near the end
                                     // of the array bind loosest.
-                                    for (int to = sign.Length; ind == -1 && --to >= 0; ind = str.IndexOf(sign[to])) ;
+                                    for (int to = sign.Length; ind == -1 && --to >= 0; ind = str.IndexOf(sign[to], 1)) ;
                                     if (ind == -1)
                                     {
                                         return Calculate(str);

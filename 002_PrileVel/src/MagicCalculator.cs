@@ -354,10 +354,10 @@ namespace PrileVel
                         break;
                 }
             }
-            catch (System.InvalidOperationException e)
+            catch (System.ArithmeticException e)
             {
-                // Only InvalidOperationException is shown in the result box; other exceptions
-                // reach the caller.
+                // Only ArithmeticException is shown in the result box; other exceptions reach the
+                // caller.
                 tb4[idx].Text = e.Message;
             }
             // Runs after the catch as well, but not when another exception type escapes.

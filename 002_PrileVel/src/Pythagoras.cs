@@ -31,8 +31,8 @@ namespace PrileVel
         /// <summary>
         /// Trial division: each candidate starts one above the previous prime and is incremented
         /// until no earlier prime divides it. Setting n = -1 restarts the check against all earlier
-        /// primes. The loop ends once the array, sized max/2, is full, and the filled part is
-        /// copied into an array of exactly that length.
+        /// primes. The loop ends once a prime reaches max or the array, sized max/2, is full, and
+        /// the primes below max are copied into an array of exactly that length.
         /// </summary>
         private static int[] primes(int max)
         {
@@ -54,7 +54,8 @@ namespace PrileVel
                 }
                 i++;
             }
-            while ((i<prms.Length)&&prms[i]<max);
+            while ((i<prms.Length)&&prms[i-1]<max);
+            if (prms[i-1] >= max) i--;
 
             int[] prmx = new int[i];
             for (n = 0; n < i; n++)
@@ -466,9 +467,10 @@ namespace PrileVel
             string s = PythagoreanLocations(c);
             for (int k = -1; ++k < prms.Length && prms[k] < c; )
             {
-                if (c % prms[k] == 0)
+                string sub;
+                if (c % prms[k] == 0 && (sub = this.PythagoreanLocations2(c / prms[k])) != "")
                 {
-                    s += prms[k].ToString()+" * " + this.PythagoreanLocations2(c / prms[k]);
+                    s += prms[k].ToString()+" * " + sub;
                 }
             }
             return s;

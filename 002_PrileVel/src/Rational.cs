@@ -29,9 +29,9 @@ namespace PrileVel {
 
 		private static Rational Power(Rational x,Integer n) {
 			// Rebuilds the improper numerator from the mixed form, e.g. 2 1/3 gives 3*2+1 = 7; the
-			// sign is dropped, so the result is never negative.
+			// sign of x goes with it into the power.
 			Integer e=x.Dpart*x.Ipart+x.Npart;
-			Rational rtn=new Rational(new Integer(0),Integer.Power(e,n,new Integer(1)),Integer.Power(x.Dpart,n,new Integer(1)));
+			Rational rtn=new Rational(new Integer(0),Integer.Power(x.negative?-e:e,n,new Integer(1)),Integer.Power(x.Dpart,n,new Integer(1)));
 			return rtn;
 		}
 
@@ -83,7 +83,7 @@ namespace PrileVel {
 				increase*=x/no;
 				rtn+=increase;
 			}
-			while (increase>accu);
+			while (+increase>accu);
 			return rtn;
 		}
 
@@ -107,7 +107,7 @@ namespace PrileVel {
 				tikkie*=z2;
 				tikkie/=teller;
 			}
-			while (tikkie>accu);
+			while (+tikkie>accu);
 			sum*=new Integer(2);
 			return sum;
 		}
@@ -348,7 +348,7 @@ namespace PrileVel {
 		}
 		
 		public static Rational operator %(Rational x,Rational y) {
-			if (x<y) return x;
+			if (+x<+y) return x;
 			// Computes x - floor(x/y)*y, where floor takes only the whole part of the magnitude,
 			// e.g. 7/2 % 1 = 1/2.
 			return new Rational(x-floor(x/y)*y);
@@ -364,7 +364,7 @@ namespace PrileVel {
 		}
 
 		public static Rational operator -(Rational x,Integer y) {
-			return new Rational(x.Ipart-y,x.Npart,x.Dpart);
+			return x-new Rational(y);
 		}
 		
 		public static Rational operator -(Integer y,Rational x) {
@@ -396,20 +396,20 @@ namespace PrileVel {
 
 		public static bool operator <(Rational xx,Integer yy) {
 			// With no whole part, |x| is below 1, so only the sign decides against the integer.
-			if(xx.Ipart==0) return xx.negative?yy>=1:yy>=0;
+			if(xx.Ipart==0) return xx.negative?yy>=0:yy>=1;
 			if (xx.negative!=yy<0)
 				return xx.negative;
 			if (xx.negative)
-				return xx.Npart==0?(xx.Ipart>yy):(xx.Ipart>=yy);
+				return xx.Npart==0?(xx.Ipart>-yy):(xx.Ipart>=-yy);
 			else
-				return xx.Npart==0?(xx.Ipart<yy):(xx.Ipart<=yy);
+				return xx.Ipart<yy;
 		}
 		public static bool operator >(Rational xx,Integer yy) {
-			if(xx.Ipart==0) return xx.negative?yy<=0:yy<=-1;
+			if(xx.Ipart==0) return xx.negative||xx.Npart==0?yy<=-1:yy<=0;
 			if (xx.negative!=yy<0)
-				return xx.negative;
+				return !xx.negative;
 			if (xx.negative)
-				return xx.Npart==0?(xx.Ipart<yy):(xx.Ipart<=yy);
+				return xx.Ipart<-yy;
 			else
 				return xx.Npart==0?(xx.Ipart>yy):(xx.Ipart>=yy);
 		}
@@ -419,7 +419,7 @@ namespace PrileVel {
 				return xx.negative;
 			Integer x=(Integer) yy.Dpart*((Integer) xx.Ipart*(Integer) xx.Dpart+(Integer) xx.Npart);
 			Integer y=(Integer) xx.Dpart * ((Integer) yy.Ipart * (Integer) yy.Dpart+(Integer) yy.Npart);
-			return x<y;
+			return xx.negative?y<x:x<y;
 		}
 
 		public static bool operator >(Rational x,Rational y) { return y<x; }

@@ -57,9 +57,9 @@ namespace PrileVel {
 			RowVector rtn=new RowVector(y.Dim);
 			for (int i=0;i<x.Dim;i++) {
 				for (int j=0;j<y.Dim;j++) {
-					// Entry i accumulates the sum over j of x[j] times Matrix[i][j], so the matrix
-					// is read row-wise against x.
-					rtn.vector[i]+=x.vector[j]*y.Matrix[i][j];
+					// Entry i accumulates the sum over j of x[j] times Matrix[j][i], so x is taken
+					// against column i of the matrix.
+					rtn.vector[i]+=x.vector[j]*y.Matrix[j][i];
 				}
 			}
 
