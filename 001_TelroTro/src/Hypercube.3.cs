@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace TelroTro
 {
-    partial class Hypercube<T, U> where T : PrileVel.Numeric<U>
+    partial class Hypercube<T, U> where T : Numeric<U>
     {
         /// <summary>
         /// Writes one block per entry in lefts, all sharing the same rows, starting at row top.

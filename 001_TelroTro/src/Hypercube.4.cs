@@ -18,11 +18,9 @@ namespace TelroTro {
             //create a Hypercube which has the lines specified
             Hypercube<T,U> h2 = new Hypercube<T,U>(2, order);
             string sec, n1;
-            int t, i, j;
+            int t = -1, i, j;
             foreach (string line in lines) {
-                // IndexOf returns the first match, so two lines with identical text both resolve
-                // to the index of the first one.
-                t = lines.IndexOf(line);
+                t++;
                 // The leading whitespace is trimmed, so a space found by IndexOf below is always
                 // at a position above 0 and ends a token.
                 sec = line.TrimStart();
@@ -675,7 +673,7 @@ namespace TelroTro {
                         break;
                     case '{':
                         if (prod[chr + 1] == '{' && (ctr = prod.IndexOf("}}", chr + 1)) > chr) {
-                            if (prod[ctr + 2 - chr] == '+') { //there might be a comma in between...
+                            if (ctr + 2 < prod.Length && prod[ctr + 2] == '+') { //there might be a comma in between...
                                 if (prod.IndexOf(',', ctr) > 0) {
                                     ctr = prod.IndexOf(',', ctr) - 2;
                                 }
@@ -685,7 +683,7 @@ namespace TelroTro {
                             ps.Add(cmd);
                         }
                         else if ((ctr = prod.IndexOf("}", chr + 1)) > chr) {
-                            if (prod[ctr + 1 - chr] == '+') { //there might be a comma in between...
+                            if (ctr + 1 < prod.Length && prod[ctr + 1] == '+') { //there might be a comma in between...
                                 if (prod.IndexOf(',', ctr) > 0) {
                                     ctr = prod.IndexOf(',', ctr) - 1;
                                 }

@@ -28,6 +28,8 @@ namespace TelroTro
             {
                 FenteRoFormMenuItems[icntr].Click += new System.EventHandler(this.FenteRoForm_Click);
             }
+            foreach (string item in new string[] { "components", "factor-components", "Modify", "Dynamic Numbering" })
+                FenteRoFormMenuItems.Add(new ToolStripMenuItem(item, null, this.FenteRoForm_Click2));
             FenteRoFormContextMenuStrip.Items.AddRange(FenteRoFormMenuItems.ToArray());
             return FenteRoFormContextMenuStrip;
         }

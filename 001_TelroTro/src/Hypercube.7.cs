@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using Forms = System.Windows.Forms;
 using PrileVel;
-using ExcelSpreadsheet;
 
 namespace TelroTro
 {

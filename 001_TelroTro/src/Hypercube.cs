@@ -247,13 +247,11 @@ namespace TelroTro
 
                 this.Dim = 3;
                 this.Order = lines.Count;
-                this.Sub = new Collection<Hypercube<T, U>>();
+                hyperCube(this.Dim, this.Order);
 
-                for (int r = 0; r < Sub.Count; r++)
+                for (int r = 0; r < Order; r++)
                 {
                     string l = lines[r].TrimStart();
-                    Sub.Add(new Hypercube<T, U>(this.Dim - 1, this.Order));
-                    Sub[r].Sb = new Collection<HypercubeNumber<T, U>>();
                     for (int i = 0; i < Sub[r].Sub.Count; i++)
                     {
                         for (int j = 0; j < Sub[r].Sub[i].Sb.Count; j++)
@@ -265,13 +263,13 @@ namespace TelroTro
                             {
                                 string nr = l.Substring(0, blankpos);
                                 l = l.Substring(blankpos).TrimStart();
-                                Sub[r].Sub[i].Sb.Add(new HypercubeNumber<T, U>(int.Parse(nr)));
+                                Sub[r].Sub[i].Sb[j] = new HypercubeNumber<T, U>(int.Parse(nr));
                             }
                             else
                             {
                                 // The last token of the line is parsed as it stands, and an
                                 // exhausted line gives 0.
-                                Sub[r].Sub[i].Sb.Add(new HypercubeNumber<T, U>(string.IsNullOrEmpty(l) ? 0 : int.Parse(l)));
+                                Sub[r].Sub[i].Sb[j] = new HypercubeNumber<T, U>(string.IsNullOrEmpty(l) ? 0 : int.Parse(l));
                             }
                         }
                     }
@@ -886,15 +884,15 @@ namespace TelroTro
             }
             else
             {
-                // When h2 is the larger operand, its values are reduced modulo h1's cell count
-                // instead.
+                // When h2 is the larger operand, its values are reduced modulo the result's cell
+                // count instead.
                 r = h2.Order / h1.Order;
                 if (r * h1.Order == h2.Order)
                 {
                     var help = new Hypercube<T, U>(h1.Dim, r);
                     int i = h1.Dim - 1;
                     int[] loc = new int[help.Dim];
-                    int m = (int)Math.Pow(h1.Order, h1.Dim);
+                    int m = (int)Math.Pow(r, h1.Dim);
                     while (i >= 0 && loc[i] < (help.BOrder != null ? help.BOrder[i] : help.Order))
                     {
                         var hn = h2.Posit(loc) % m;

@@ -1,4 +1,3 @@
-using Brarovex.MathLibrary;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
@@ -170,6 +169,7 @@ namespace TelroTro
 			string[] squareXcaption = { "octant corner" };
 			if (Dim == 2)
 			{
+				gridformulas[0] = gridformulas[0].Replace("replc", "0");
 				int[][] valcube = new int[newOrder][];
 				for (initpos[0] = 0; initpos[0] < newOrder; initpos[0]++)
 				{
