@@ -3,9 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Collections.ObjectModel;
 using System.IO;
-using HypercubeWorksheet;
 using PrileVel;
-using ExcelSpreadsheet;
 
 
 

@@ -256,6 +256,8 @@ namespace TelroTro
                             foreach (string str in contextListbox.Items)
                             {
                                 Hypercube<Numeric<int>, int> cube = new Hypercube<Numeric<int>, int>(dir,file, str);
+                                if (cube.Dim <= 1)
+                                    continue;
 
                                 NormSquare<Numeric<int>, int> normsq = new NormSquare<Numeric<int>, int>(str, cube);
                                 int j = -1;
@@ -445,6 +447,7 @@ namespace TelroTro
                                     }
                                     else
                                     {
+                                        counters[streamwriters.Length - 1] += 1;
                                         string out2 = str + cube.SquareQualifier();
                                         streamwriters[streamwriters.Length - 1].WriteLine(out2);
                                     }
