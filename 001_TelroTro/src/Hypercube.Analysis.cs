@@ -17,16 +17,7 @@ namespace TelroTro
         /// </summary>
         public TabPage QualificationPage(string caption)
         {
-            TabPage page = new TabPage();
-            page.Text = "Qualification";
-            TextBox text = new TextBox();
-            text.Text = caption + "\r\n" + QualificationString() + SquareQualifier().Trim().Replace("\t", "\r\n");
-            text.Multiline = true;
-            text.WordWrap = false;
-            text.ScrollBars = ScrollBars.Both;
-            text.Dock = DockStyle.Fill;
-            page.Controls.Add(text);
-            return page;
+            return TextPage("Qualification", caption + "\r\n" + QualificationString() + SquareQualifier().Trim().Replace("\t", "\r\n"));
         }
 
         /// <summary>

@@ -96,17 +96,9 @@ namespace TelroTro
         {
             Caption = caption;
             DispSums = dispSums;
-            TextBox text = new TextBox();
-            text.Multiline = true;
-            text.WordWrap = false;
-            text.ScrollBars = ScrollBars.Both;
-            text.Dock = DockStyle.Fill;
-            text.Text = ToString();
-            TabPage page = new TabPage("display");
-            page.Controls.Add(text);
             TabControl tc = new TabControl();
             tc.Dock = DockStyle.Fill;
-            tc.TabPages.Add(page);
+            tc.TabPages.Add(TextPage("display", ToString()));
             tc.ContextMenuStrip = AddContextMenu();
             return tc;
         }
