@@ -468,21 +468,20 @@ namespace Intellisense
 
                 foreach (string l in lins)
                 {
-                    if (pre == null && l.IndexOf("namespace") >= 0)
+                    // A file without a namespace starts its outline at the first class.
+                    if (pre == null && (l.IndexOf("namespace") >= 0 || l.IndexOf("class") >= 0))
                     {
                         pre = new List<string>();
                         pre.Add(l);
                     }
                     else if (pre != null)
                     {
-                        // "{" or "}" at index 0 is not counted, since > 0 is required, so depth
-                        // tracking depends on the braces having some text before them.
-                        if (l.IndexOf('{') > 0)
+                        if (l.IndexOf('{') >= 0)
                         {
                             cnt += 1;
                             pre.Add(l);
                         }
-                        else if (l.IndexOf('}') > 0)
+                        else if (l.IndexOf('}') >= 0)
                         {
                             cnt -= 1;
                             pre.Add(l);
@@ -570,7 +569,8 @@ namespace Intellisense
             {
                 foreach (string txt in Lines)
                 {
-                    sw.WriteLine(txt);
+                    // The outline's marker column is not written.
+                    sw.WriteLine(cSharpFile != null && txt.Length > 0 && (toggleOn + toggleOff + toggleNone).IndexOf(txt[0]) >= 0 ? txt.Substring(1) : txt);
                 }
             }
         }
@@ -585,7 +585,6 @@ namespace Intellisense
                 {
                     lines.Add(strng);
                 }
-                Init();
                 Lines = lines.ToArray();
             }
         }

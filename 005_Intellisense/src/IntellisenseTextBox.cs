@@ -261,10 +261,7 @@ namespace Intellisense
             if (sourceFile.IndexOf(".xml") > 0)
             {
                 sourceXmlRTB.SaveFile(sourceFile);
-                // The field is left pointing at the .cs path, so a second SaveFile finds no ".xml"
-                // and writes nothing.
-                sourceFile = sourceFile.Replace(".xml", ".cs");
-                sourceRTB.SaveFile(sourceFile);
+                sourceRTB.SaveFile(sourceFile.Replace(".xml", ".cs"));
             }
         }
 

@@ -122,9 +122,7 @@ namespace Fentero.Compilations{
 					}
 				}
 				if(errs!="")MessageBox.Show(errs);
-				// Warnings also count in Errors, so any warning marks the build as failed even
-				// though TreatWarningsAsErrors is false.
-				Success = cr.Errors.Count == 0;
+				Success = !cr.Errors.HasErrors;
 			}
 			return Success;
 		}
@@ -148,9 +146,8 @@ namespace Fentero.Compilations{
 				}
 			}
 			if(comp!=null){
-				// Reads to the end of the document, not just to the end of this element, so child
-				// elements of later Compilation elements are added to this one.
-				while(rd.Read()){
+				// Reads to the end of this element.
+				while(rd.Read() && (rd.NodeType != XmlNodeType.EndElement || rd.Name != "Compilation")){
 					switch (rd.NodeType)
 					{
 						case XmlNodeType.Element:
@@ -279,7 +276,7 @@ namespace Fentero.Compilations{
 		public static bool CompileControl(string xmlFile)
 		{
 			// Each Compilation element is read and run in document order; a null result from
-			// ReadCompilation is passed on to RunCompilation as is.
+			// ReadCompilation is skipped.
 			using (XmlTextReader r = new XmlTextReader(xmlFile)) 
 			{
 				// A null resolver stops external entities and DTDs from being fetched while
@@ -293,7 +290,7 @@ namespace Fentero.Compilations{
 							switch(r.Name){
 								case "Compilation":		
 									Compilation comp = ReadCompilation(r); 
-									RunCompilation(comp);
+									if(comp!=null) RunCompilation(comp);
 									break;
 							}
 							break;

@@ -122,13 +122,13 @@ namespace Fentero.Dialogs
 					}
 					for(int i=0;i<dim;i++)
 					{
-						flag|=int.TryParse(pan2.Controls[i].Text,out vec[i]);
+						flag&=int.TryParse(pan2.Controls[i].Text,out vec[i]);
 					} 
 					for(int i=0;i<dim;i++)
 					{
 						for(int j=0;j<dim;j++)
 						{
-							flag|=int.TryParse(pan2.Controls[dim+i*dim+j].Text,out matrix[i][j]);
+							flag&=int.TryParse(pan2.Controls[dim+i*dim+j].Text,out matrix[i][j]);
 						}
 					}
 					if(flag)

@@ -64,23 +64,22 @@ namespace Fentero.Dialogs
 			OrderControl.Text=order.ToString();
 		}
 		/// <summary>
-		/// Reads a (dim+1) by dim matrix, using box i*dim+j. The order handler fixes dim at 2 and
-		/// builds only order*2 boxes, so the indices reach past the grid whenever order is less
-		/// than dim+1.
+		/// Reads the grid the order handler builds: order columns of two boxes, column i from
+		/// boxes i*2 and i*2+1.
 		/// </summary>
 		public bool GetMatrix(out int dim, out int order ,out int[][] matrix)
 		{
 			if((int.TryParse(DimControl.Text,out dim)
 			&& int.TryParse(OrderControl.Text,out order)))
 			{
-				matrix=new int [dim+1][];
+				matrix=new int [order][];
 				bool flag=true;
-				for(int i=0;i<=dim;i++)
+				for(int i=0;i<order;i++)
 				{
-					matrix[i]=new int[dim];
-					for(int j=0;j<dim;j++)
+					matrix[i]=new int[2];
+					for(int j=0;j<2;j++)
 					{
-						flag|=int.TryParse(pan2.Controls[i*dim+j].Text,out matrix[i][j]);
+						flag|=int.TryParse(pan2.Controls[i*2+j].Text,out matrix[i][j]);
 					}
 				}
 				return true;

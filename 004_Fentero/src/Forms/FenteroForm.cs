@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Fentero.Dialogs;
 using Fentero.FileDescriptions;
-using IntellisenseTextBox;
+using Intellisense;
 namespace Fentero.Forms
 {
     public partial class FenteroForm:Form
@@ -41,7 +41,7 @@ namespace Fentero.Forms
 						// "./" and ".dll" are stripped. The type loaded is always "User", and the
 						// method is invoked with no arguments.
 						ObjectHandle oh = Activator.CreateInstance(asm.Replace("./","").Replace(".dll",""),"User");
-						User usr = (User)oh.Unwrap();
+						object usr = oh.Unwrap();
 						MethodInfo mi=usr.GetType().GetMethod(even);
 						mi.Invoke(usr,null);
 					}

@@ -1,0 +1,100 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Intellisense;
+using Xunit;
+
+public class CompilationTests
+{
+    /// <summary>A fresh Sources folder with the shipped control file and source, and its Assemblies sibling.</summary>
+    static string Sources()
+    {
+        TestHome.Ready();
+        string dir = Path.Combine(Path.GetTempPath(), "fentero-compile-" + Guid.NewGuid().ToString("N"), "Sources");
+        Directory.CreateDirectory(dir);
+        Directory.CreateDirectory(dir.Replace("Sources", "Assemblies"));
+        foreach (string f in Directory.GetFiles(Path.Combine(TestHome.FenteRo, "Sources"))) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+        return dir;
+    }
+
+    /// <summary>Compilations.CompileControl run in the Sources folder, as the program calls it; message boxes answered.</summary>
+    static void CompileControl(string dir, string file, params string[] answers)
+    {
+        MethodInfo m = typeof(Fentero.Forms.FenteroForm).Assembly.GetType("Fentero.Compilations.Compilations").GetMethod("CompileControl");
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(dir);
+        try { Ui.Answer(() => m.Invoke(null, new object[] { file }), answers); }
+        finally { Directory.SetCurrentDirectory(cwd); }
+    }
+
+    [Fact]
+    public void CompileControlBuildsTheUserToolAndItsMenu()
+    {
+        string dir = Sources();
+        CompileControl(dir, "UserTool.xml", "OK");
+        string asm = dir.Replace("Sources", "Assemblies");
+        Assert.NotNull(Assembly.LoadFile(Path.Combine(asm, "UserTool.dll")).GetType("User").GetMethod("ShowMessage"));
+        Assert.Contains("<UserMenuItem name=\"User message\" event=\"ShowMessage\" />", File.ReadAllText(Path.Combine(asm, "UserTool.xml")));
+    }
+
+    [Fact]
+    public void CompileControlRunsEachCompilationSkipsBadNamesAndBuildsDespiteWarnings()
+    {
+        string dir = Sources();
+        File.WriteAllText(Path.Combine(dir, "Warn.cs"), "public class User\n{\n\tpublic void Warn()\n\t{\n\t\tint x;\n\t}\n}\n");
+        File.WriteAllText(Path.Combine(dir, "Two.xml"), "<root>" +
+            "<Compilation name=\"Bad\"><SourceCode name=\"Warn.cs\"/></Compilation>" +
+            "<Compilation name=\"First.dll\"><References><Reference name=\"System.Windows.Forms.dll\"/></References><SourceCode name=\"UserTool.cs\"/><EventDefinition name=\"A\" event=\"ShowMessage\"/></Compilation>" +
+            "<Compilation name=\"Second.dll\"><SourceCode name=\"Warn.cs\"/><EventDefinition name=\"B\" event=\"Warn\"/></Compilation></root>");
+        // "either .exe or .dll", First built, Second's warning, Second built.
+        CompileControl(dir, "Two.xml", "OK", "OK", "OK", "OK");
+        string asm = dir.Replace("Sources", "Assemblies");
+        Assert.Contains("event=\"ShowMessage\"", File.ReadAllText(Path.Combine(asm, "First.xml")));
+        Assert.Contains("event=\"Warn\"", File.ReadAllText(Path.Combine(asm, "Second.xml")));
+    }
+
+    /// <summary>The editor on the control file in a shown form, as Modes > Develop places it.</summary>
+    static IntellisenseTextBox Open(string file, Form form)
+    {
+        var tb = new IntellisenseTextBox();
+        form.Controls.Add(tb);
+        form.Show();
+        tb.OpenFile(file);
+        return tb;
+    }
+
+    [Fact]
+    public void EditorShowsTheControlFileAndItsSource()
+    {
+        string dir = Sources();
+        using (var form = new Form())
+        {
+            IntellisenseTextBox tb = Open(Path.Combine(dir, "UserTool.xml"), form);
+            Assert.Contains("<SourceCode name=\"UserTool.cs\"/>", tb.sourceXmlRTB.Text);
+            Assert.Contains("+public class User", tb.sourceRTB.Text);
+            Assert.Contains("MessageBox.Show(\"Hello from the user tool\");", tb.sourceRTB.Text);
+        }
+    }
+
+    [Fact]
+    public void EditorSavesTheSourceWithoutTheOutlineEveryTimeAndIgnoresDotOnTheXmlPane()
+    {
+        string dir = Sources();
+        string xml = Path.Combine(dir, "UserTool.xml"), cs = Path.Combine(dir, "UserTool.cs");
+        string[] code = Code(File.ReadAllLines(cs));
+        using (var form = new Form())
+        {
+            IntellisenseTextBox tb = Open(xml, form);
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tb.sourceXmlRTB, new object[] { new KeyEventArgs(Keys.OemPeriod) });
+            tb.SaveFile();
+            Assert.Equal(code, Code(File.ReadAllLines(cs)));
+            tb.sourceXmlRTB.Text = tb.sourceXmlRTB.Text.Replace("User message", "Hello");
+            tb.SaveFile();
+            Assert.Contains("name=\"Hello\"", File.ReadAllText(xml));
+        }
+    }
+
+    /// <summary>The code lines of a source, without indentation and blank lines.</summary>
+    static string[] Code(string[] lines) => Array.FindAll(Array.ConvertAll(lines, l => l.Trim()), l => l != "");
+}

@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Fentero.Forms;
+using Intellisense;
+using Xunit;
+
+/// <summary>Tools > Hypercube of the documents, the calculator, the modes and Restart with libraries, run from the menus.</summary>
+public class FenteroToolTests
+{
+    /// <summary>The window in the program's folder, as the start command makes it.</summary>
+    static FenteroForm Start()
+    {
+        TestHome.Ready();
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        try
+        {
+            var f = new FenteroForm();
+            f.Show();
+            return f;
+        }
+        finally { Directory.SetCurrentDirectory(cwd); }
+    }
+
+    static void Click(Form f, string name) => Item(((MenuStrip)f.Controls.Find("menuBarLang", true)[0]).Items, name).PerformClick();
+    static ToolStripMenuItem Item(ToolStripItemCollection items, string name) =>
+        items.OfType<ToolStripMenuItem>().Select(i => i.Name == name ? i : Item(i.DropDownItems, name)).FirstOrDefault(i => i != null);
+    static Control Find(Control f, string name) => f.Controls.Find(name, true)[0];
+    static string Console(Form f) => Find(f, "Console").Text.Replace("\r", "");
+    static void Press(Control c, string text) => c.BeginInvoke((Action)All<Button>(c).First(b => b.Text.Replace("&", "") == text).PerformClick);
+    static IEnumerable<T> All<T>(Control c) where T : Control => c.Controls.Cast<Control>().SelectMany(k => (k is T t ? new[] { t } : new T[0]).Concat(All<T>(k)));
+
+    /// <summary>
+    /// Runs action while a timer answers each message box with OK and hands the newest other modal
+    /// form to the next step, one step a tick; returns the message boxes' texts.
+    /// </summary>
+    static List<string> Run(Action action, params Action<Form>[] steps)
+    {
+        var texts = new List<string>();
+        int next = 0;
+        var timer = new System.Windows.Forms.Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal || x.GetType().Name.Contains("MessageBox"));
+            if (f != null && f.GetType().Name.Contains("MessageBox"))
+            {
+                texts.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                Press(f, "OK");
+            }
+            else if (f != null && next < steps.Length)
+                steps[next++](f);
+        };
+        timer.Start();
+        try { action(); }
+        finally { timer.Stop(); timer.Dispose(); }
+        return texts;
+    }
+
+    /// <summary>Keeps the message loop going until done holds.</summary>
+    static void Pump(Func<bool> done)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(50);
+        }
+    }
+
+    /// <summary>A dialog's grid: the text boxes of its inner panel, numbered 1, 2, ... box by box.</summary>
+    static void Fill(Form d, int skip = 0)
+    {
+        var grid = All<Panel>(d).Last().Controls;
+        for (int i = 0; i < grid.Count - skip; i++) grid[i].Text = (i + 1).ToString();
+    }
+
+    /// <summary>Runs action in a fresh working folder, where the tools write their files.</summary>
+    static string InNewFolder(Action action)
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "fentero-tools-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(dir);
+        try { action(); }
+        finally { Directory.SetCurrentDirectory(cwd); }
+        return dir;
+    }
+
+    [Fact]
+    public void HypercubeShowsTheCubeOfTheNamedProductionAndTheModesGetAndPutItsValues()
+    {
+        using (var f = Start())
+        {
+            Run(() => Click(f, "toolsToolStripMenuHypercube"), d => Press(d, "OK"));
+            Form window = Application.OpenForms.Cast<Form>().Last(c => c.GetType().Name == "hyCube");
+            Assert.Equal("Normal: N_2*N_2", window.Text);
+            string cube = ((TabControl)window.Controls[0]).TabPages[0].Controls[0].Text.Replace("\r", "");
+            window.Close();
+            Click(f, "modesToolStripMenuGetvalues");
+            Assert.Equal(cube, Console(f));
+            // Durer's square, numbered from 0, read back into the cube.
+            string durer = "15 02 01 12 \n04 09 10 07 \n08 05 06 11 \n03 14 13 00 \n";
+            Find(f, "Console").Text = durer;
+            Click(f, "modesToolStripMenuPutvalues");
+            Assert.StartsWith(durer + "analitic numberrange ok\tOK\tOK\tnot-pan-2-agonal", Console(f));
+            Click(f, "modesToolStripMenuDisplayConnectivities");
+            Assert.StartsWith("analitic numberrange ok\nOK\tOK\tnot-pan-2-agonal", Console(f));
+            Click(f, "modesToolStripMenuListStructureData");
+            Assert.Equal("Type 12", Console(f));
+            Click(f, "modesToolStripMenuSquareStructureData");
+            Assert.Equal("NORM\n1-pan horz\n1-pan vert", Console(f));
+        }
+    }
+
+    [Fact]
+    public void FenteRotructureOpensTheChosenCubeFileInAHypercubeTabpage()
+    {
+        using (var f = Start())
+        {
+            Click(f, "fileOpenHypercubeToolStripMenuItem");
+            Run(() => Click(f, "toolsToolStripMenuHypercube"), d =>
+            {
+                All<ComboBox>(d).Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1).Text = "Cubes.xml";
+                Press(d, "Open");
+            });
+            Form window = Application.OpenForms.Cast<Form>().Last();
+            var page = (TelroTro.HypercubeTabpage)((TabControl)window.Controls[0]).TabPages[0];
+            Assert.Equal("Cubes.xml", page.Text);
+            Assert.Contains("SQUARE : Lo Shu", All<ListBox>(page).Single().Items.Cast<string>());
+            window.Close();
+        }
+    }
+
+    [Fact]
+    public void TheDialogsOfLatinTraversalAndStructureToolsWriteTheirMatrixToTheConsole()
+    {
+        using (var f = Start())
+        {
+            foreach (var doc in new[] {
+                new[] { "fileOpenLatinSquareToolStripMenuItem", "1 4 7 10\n2 5 8 11\n3 6 9 12\n" },
+                new[] { "toolsToolStripMenuTraversalTools", "1 2 3\n4 5 6\n7 8 9\n10 11 12\n" },
+                new[] { "toolsToolStripMenuStructureTools", "1 2\n3 4\n5 6\n7 8\n" } })
+            {
+                Click(f, doc[0]);
+                Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { Fill(d); Press(d, "OK"); });
+                Assert.Equal(doc[1], Console(f));
+            }
+        }
+    }
+
+    [Fact]
+    public void KnightJumpCheckReportsOnlyAFullGrid()
+    {
+        using (var f = Start())
+        {
+            Click(f, "toolsToolStripMenuTraversalTools");
+            var texts = Run(() => Click(f, "toolsToolStripMenuHypercube"),
+                d => { Fill(d, 1); Press(d, "Check"); }, d => { Fill(d); Press(d, "Check"); }, d => Press(d, "Cancel"));
+            Assert.Single(texts);
+            Assert.StartsWith("Matrix ", texts[0]);
+        }
+    }
+
+    [Fact]
+    public void MagicToolsWriteTheSpreadsheetOfTheCubeAndStartItsProgram()
+    {
+        using (var f = Start())
+        {
+            Click(f, "toolsToolStripMenuMagictools");
+            Run(() => Click(f, "toolsToolStripMenuHypercube"), d => Press(d, "OK"));
+            string sheets = Path.Combine(TestHome.FenteRo, "SpreadSheets");
+            Assert.Equal(sheets + "|TestSpreadSheet.xml", TestHome.WaitRecorded());
+            Assert.Contains("<Worksheet ss:Name=\"SheetName\">", File.ReadAllText(Path.Combine(sheets, "TestSpreadSheet.xml")));
+        }
+    }
+
+    [Fact]
+    public void GeometryAndAlgebraToolsWriteThePythagorasAndOrder04SquaresReports()
+    {
+        using (var f = Start())
+        {
+            Click(f, "toolsToolStripMenuGeometryTools");
+            string dir = InNewFolder(() => Run(() => Click(f, "toolsToolStripMenuHypercube"), d => d.BeginInvoke((Action)d.Close)));
+            Assert.Contains("ptc(65) = 4", File.ReadAllText(Path.Combine(dir, "PythagoreanTriplets.rtf")));
+            Click(f, "toolsToolStripMenuAlgebraTools");
+            Click(f, "toolsToolStripMenuHypercube");
+            string html = Path.Combine(TestHome.Documents, "SquaresOrder_4_Groups.html");
+            Assert.Equal(html, Console(f));
+            Assert.Contains("<title>Order 04 square group theory</title>", File.ReadAllText(html));
+        }
+    }
+
+    [Fact]
+    public void CombinationToolsIterateTheSquaresAndCubesOnTheirOwnThread()
+    {
+        using (var f = Start())
+        {
+            Click(f, "toolsToolStripMenuCombinationTools");
+            object doc = typeof(FenteroForm).GetField("doc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+            string squares = null, cubes = null;
+            // The tesseracts take hours: the thread is stopped once the cubes are written.
+            string dir = InNewFolder(() =>
+            {
+                Click(f, "toolsToolStripMenuHypercube");
+                string file = Path.Combine(Directory.GetCurrentDirectory(), "tessercubes.txt");
+                Pump(() => File.Exists(file) && File.ReadAllText(file).Contains("\n51678: "));
+                ((Thread)doc.GetType().GetField("iteration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(doc)).Abort();
+                squares = File.ReadAllText("tessersquares.txt");
+                cubes = File.ReadAllText("tessercubes.txt");
+            });
+            Directory.Delete(dir, true);
+            // 4x4 squares and 4x4x4 cubes of zeros and ones with two ones on every line.
+            Assert.Equal(90, Regex.Matches(squares, @"(?m)^\d+: ").Count);
+            Assert.Equal(51678, Regex.Matches(cubes, @"(?m)^\d+: ").Count);
+        }
+    }
+
+    [Fact]
+    public void TheCalculatorComputesFractionsAndBinomialsFromItsKeypad()
+    {
+        using (var f = Start())
+        {
+            Click(f, "fileOpenCalculatorToolStripMenuItem");
+            Control panel = Find(f, "matrixPanel").Controls[0];
+            Func<string, Button> button = t => All<Button>(panel).First(b => b.Text == t);
+            Find(panel, "x").Text = "1/2";
+            Find(panel, "y").Text = "1/3";
+            button("-").PerformClick();
+            Assert.Equal("1/6", Find(panel, "result").Text);
+            Find(panel, "x").Focus();
+            foreach (string key in new[] { "clr", "1", "0" }) button(key).PerformClick();
+            Find(panel, "y").Focus();
+            foreach (string key in new[] { "clr", "3" }) button(key).PerformClick();
+            button("Binomial").PerformClick();
+            Assert.Equal("120", Find(panel, "result").Text);
+        }
+    }
+
+    [Fact]
+    public void DevelopShowsTheUserToolControlFileAndItsSource()
+    {
+        using (var f = Start())
+        {
+            Click(f, "modesToolStripMenuDevelop");
+            var editor = (IntellisenseTextBox)Find(f, "matrixPanel").Controls[0];
+            Assert.Contains("<EventDefinition name=\"User message\" event=\"ShowMessage\"/>", editor.sourceXmlRTB.Text);
+            Assert.Contains("public void ShowMessage()", editor.sourceRTB.Text);
+        }
+    }
+
+    [Fact]
+    public void RestartWithLibrariesBuildsTheUserToolThatTheRestartedProgramOffers()
+    {
+        string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/'), fake = Path.Combine(TestHome.Documents, "bin");
+        // The program is started again through "mono": here the recorder.
+        Directory.CreateDirectory(fake);
+        System.Diagnostics.Process.Start("ln", "-sf " + TestHome.Recorder + " " + Path.Combine(fake, "mono")).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH"), cwd = Directory.GetCurrentDirectory();
+        Environment.SetEnvironmentVariable("PATH", fake + ":" + path);
+        Directory.SetCurrentDirectory(bin);
+        try
+        {
+            var f = Start();
+            Assert.Equal(new[] { "Compilation successfull" }, Run(() => { Click(f, "filesToolStripMenuRestartWithLibraries"); Pump(() => f.IsDisposed); }));
+            Assert.Equal(bin + "|" + typeof(FenteroForm).Assembly.Location, TestHome.WaitRecorded());
+            using (f = Start())
+                Assert.Equal(new[] { "Hello from the user tool" }, Run(() => Click(f, "User message")));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            Directory.SetCurrentDirectory(cwd);
+            File.Delete(Path.Combine(bin, "UserTool.xml"));
+            File.Delete(Path.Combine(bin, "UserTool.dll"));
+        }
+    }
+}
