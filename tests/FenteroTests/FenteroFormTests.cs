@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using Fentero.Forms;
 using Xunit;
+using static App;
 
 /// <summary>The main window as Program starts it, driven through its menus.</summary>
 public class FenteroFormTests
@@ -12,25 +13,6 @@ public class FenteroFormTests
     static readonly string Setup = Path.Combine(TestHome.FenteRo, "Setup.xml");
     static readonly string Descriptions = Path.Combine(TestHome.FenteRo, "Descriptions.xml");
 
-    /// <summary>Creates the window in the program's folder (where MenuItems.xml is), as the start command does.</summary>
-    static FenteroForm Start()
-    {
-        TestHome.Ready();
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-        try
-        {
-            var f = new FenteroForm();
-            f.Show();
-            return f;
-        }
-        finally { Directory.SetCurrentDirectory(cwd); }
-    }
-
-    static MenuStrip Menu(Form f) => (MenuStrip)f.Controls.Find("menuBarLang", true)[0];
-    static void Click(Form f, string name) => Item(Menu(f).Items, name).PerformClick();
-    static ToolStripMenuItem Item(ToolStripItemCollection items, string name) =>
-        items.OfType<ToolStripMenuItem>().Select(i => i.Name == name ? i : Item(i.DropDownItems, name)).FirstOrDefault(i => i != null);
     static Control Console(Form f) => f.Controls.Find("Console", true)[0];
     static string Description(string doc, string language = "English") => XElement.Load(Descriptions).Element(doc).Element(language).Value;
 

@@ -9,28 +9,11 @@ using System.Windows.Forms;
 using Fentero.Forms;
 using Intellisense;
 using Xunit;
+using static App;
 
 /// <summary>Tools > Hypercube of the documents, the calculator, the modes and Restart with libraries, run from the menus.</summary>
 public class FenteroToolTests
 {
-    /// <summary>The window in the program's folder, as the start command makes it.</summary>
-    static FenteroForm Start()
-    {
-        TestHome.Ready();
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-        try
-        {
-            var f = new FenteroForm();
-            f.Show();
-            return f;
-        }
-        finally { Directory.SetCurrentDirectory(cwd); }
-    }
-
-    static void Click(Form f, string name) => Item(((MenuStrip)f.Controls.Find("menuBarLang", true)[0]).Items, name).PerformClick();
-    static ToolStripMenuItem Item(ToolStripItemCollection items, string name) =>
-        items.OfType<ToolStripMenuItem>().Select(i => i.Name == name ? i : Item(i.DropDownItems, name)).FirstOrDefault(i => i != null);
     static Control Find(Control f, string name) => f.Controls.Find(name, true)[0];
     static string Console(Form f) => Find(f, "Console").Text.Replace("\r", "");
     static void Press(Control c, string text) => c.BeginInvoke((Action)All<Button>(c).First(b => b.Text.Replace("&", "") == text).PerformClick);

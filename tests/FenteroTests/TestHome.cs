@@ -92,3 +92,26 @@ static class Ui
         return null;
     }
 }
+
+/// <summary>The main window as Program starts it, in the program's folder (where MenuItems.xml is), and its menus.</summary>
+static class App
+{
+    public static Fentero.Forms.FenteroForm Start()
+    {
+        TestHome.Ready();
+        string cwd = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        try
+        {
+            var f = new Fentero.Forms.FenteroForm();
+            f.Show();
+            return f;
+        }
+        finally { Directory.SetCurrentDirectory(cwd); }
+    }
+
+    public static MenuStrip Menu(Form f) => (MenuStrip)f.Controls.Find("menuBarLang", true)[0];
+    public static void Click(Form f, string name) => Item(Menu(f).Items, name).PerformClick();
+    public static ToolStripMenuItem Item(ToolStripItemCollection items, string name) =>
+        items.OfType<ToolStripMenuItem>().Select(i => i.Name == name ? i : Item(i.DropDownItems, name)).FirstOrDefault(i => i != null);
+}
