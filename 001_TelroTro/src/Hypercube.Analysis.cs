@@ -23,27 +23,14 @@ namespace TelroTro
         /// <summary>
         /// The numberrange line, then one line with, for r = 1..Dim, "OK" when every unbroken
         /// r-agonal sums to the magic sum (else "not-r-agonal") and, for r = 2..Dim, "OK" when every
-        /// broken one does too (else "not-pan-r-agonal"). A square whose rows sum also gets
-        /// "Cyclic(v,...)": the shifts v for which (h + v) mod Order^2 keeps that first part. A beam
-        /// gets the numberrange line only.
+        /// broken one does too (else "not-pan-r-agonal"). A beam gets the numberrange line only.
         /// </summary>
         public string QualificationString()
         {
             long magsum; string s;
             if (!Qualified(out magsum, out s))
                 return s + "\r\n";
-            s += "\r\n" + Agonals(magsum, false) + "\t" + Agonals(magsum, true) + "\r\n";
-            if (Dim == 2 && s.IndexOf("not-1-agonal") < 0)
-            {
-                int n = Order * Order, b = s.StartsWith("analitic") ? 0 : 1;
-                string cyclic = "";
-                for (int v = 0; v < n; v++)
-                    if (((this + (v - b)) % n + b).Agonals(magsum, false) == Agonals(magsum, false))
-                        cyclic += (cyclic == "" ? "" : ",") + v;
-                if (cyclic != "0")
-                    s += "Cyclic(" + cyclic + ")\r\n";
-            }
-            return s;
+            return s + "\r\n" + Agonals(magsum, false) + "\t" + Agonals(magsum, true) + "\r\n";
         }
 
         /// <summary>
@@ -118,16 +105,17 @@ namespace TelroTro
 
         /// <summary>
         /// "OK" or "not-r-agonal" for each r (pan: r = 2..Dim over all wrapped lines, else r =
-        /// 1..Dim over the lines through a corner), tab-separated.
+        /// 1..Dim over the lines through a corner), tab-separated; once an r fails, every higher r
+        /// is "not" as well.
         /// </summary>
         string Agonals(long magsum, bool pan)
         {
             string s = "";
             int codes = (int)Math.Pow(3, Dim);
             int[] vec = new int[Dim];
+            bool ok = true;
             for (int r = pan ? 2 : 1; r <= Dim; r++)
             {
-                bool ok = true;
                 for (int v = (codes + 1) / 2; v < codes && ok; v++)
                 {
                     int nonzero = 0;

@@ -100,10 +100,10 @@ public class HypercubeReportTests
     }
 
     [Fact]
-    public void QualifyTellsMagicPanAndCyclicShifts()
+    public void QualifyTellsMagicAndPan()
     {
         string qual = Page(Click(new H(Pan), "qualify"), "Qualification");
-        Assert.Contains("regular numberrange ok\r\nOK\tOK\tOK\r\nCyclic(0,8)\r\n", qual);
+        Assert.Contains("regular numberrange ok\r\nOK\tOK\tOK\r\n", qual);
         Assert.Contains("\r\nNORM\r\n1-pan horz\r\n-1-pan horz1-pan vert\r\n", qual);
         Assert.DoesNotContain("Quarterpan", qual);
     }
@@ -115,6 +115,8 @@ public class HypercubeReportTests
         Assert.Equal("regular numberrange ok\r\nOK\tOK\tnot-pan-2-agonal\r\n", loShu.QualificationString());
         Assert.Equal(12, loShu.Typing());
         Assert.Equal(8, new H(Pan).Typing());
+        // Diagonals that sum do not make a square whose rows don't sum magic.
+        Assert.StartsWith("analitic numberrange ok\r\nnot-1-agonal\tnot-2-agonal\t", new H(2, 4, "N_2*N_2").QualificationString());
         H twice = new H(new[] { new[] { 0, 1 }, new[] { 1, 0 } });
         Assert.StartsWith("\tnumberrange ERROR", twice.SquareQualifier());
         Assert.Equal(-1, twice.Typing());

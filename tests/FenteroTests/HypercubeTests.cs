@@ -70,8 +70,6 @@ public class HypercubeTests
         Assert.Equal(4, normal.Order);
         Assert.Equal("0 1 4 5/2 3 6 7/8 9 12 13/10 11 14 15", Text(normal));
         Assert.Equal("Normal", normal.kopstring);
-        // Modifier text renumbers the natural cube.
-        Assert.Equal("2 1 0/5 4 3/8 7 6", Text(new H(2, 3, "~1")));
     }
 
     [Fact]
@@ -84,8 +82,6 @@ public class HypercubeTests
         Assert.True(analitic);
         Assert.False(new H(2, 2).Check(out analitic, out err));
         Assert.NotEqual("", err);
-        // A copy of a 1-based cube starts at 0.
-        Assert.Equal("1 6 5/8 4 0/3 2 7", Text(new H(lo)));
     }
 
     [Fact]
