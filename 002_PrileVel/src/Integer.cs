@@ -497,10 +497,9 @@ namespace PrileVel
                 }
                 z.ints[i] = (uint)(val & mask);
             }
-            // The result is not normalised here and may keep high zero words; the comparison
-            // operators normalise their own copies.
+            // The copy drops the high zero words that the subtraction leaves.
             z.negative = x.negative;
-            return z;
+            return new Integer(z);
         }
         public static Integer operator -(Integer x, int y)
         {

@@ -657,10 +657,9 @@ namespace Intellisense
             	ColorAll(s,Color.Blue);
             }
 
-            var nss = new List<string>();
             foreach (TreeNode nod in AssemblyNodes)
             {
-                foreach (string s in nss)
+                foreach (string s in AssemblyNames)
                 {
                     var clr = s.IndexOf("Brarovex") >= 0 ? Color.Green : Color.Red;
 

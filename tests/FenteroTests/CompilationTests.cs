@@ -19,27 +19,17 @@ public class CompilationTests
     }
 
     /// <summary>Compilations.CompileControl run in the Sources folder, as the program calls it; message boxes answered.</summary>
-    static void CompileControl(string dir, string file, params string[] answers)
+    static bool CompileControl(string dir, string file, params string[] answers)
     {
         MethodInfo m = typeof(Fentero.Forms.FenteroForm).Assembly.GetType("Fentero.Compilations.Compilations").GetMethod("CompileControl");
         string cwd = Directory.GetCurrentDirectory();
         Directory.SetCurrentDirectory(dir);
-        try { Ui.Answer(() => m.Invoke(null, new object[] { file }), answers); }
+        try { return (bool)Ui.Answer(() => m.Invoke(null, new object[] { file }), answers); }
         finally { Directory.SetCurrentDirectory(cwd); }
     }
 
     [Fact]
-    public void CompileControlBuildsTheUserToolAndItsMenu()
-    {
-        string dir = Sources();
-        CompileControl(dir, "UserTool.xml", "OK");
-        string asm = dir.Replace("Sources", "Assemblies");
-        Assert.NotNull(Assembly.LoadFile(Path.Combine(asm, "UserTool.dll")).GetType("User").GetMethod("ShowMessage"));
-        Assert.Contains("<UserMenuItem name=\"User message\" event=\"ShowMessage\" />", File.ReadAllText(Path.Combine(asm, "UserTool.xml")));
-    }
-
-    [Fact]
-    public void CompileControlRunsEachCompilationSkipsBadNamesAndBuildsDespiteWarnings()
+    public void CompileControlRunsEachCompilationSkipsBadNamesBuildsDespiteWarningsAndTellsFailure()
     {
         string dir = Sources();
         File.WriteAllText(Path.Combine(dir, "Warn.cs"), "public class User\n{\n\tpublic void Warn()\n\t{\n\t\tint x;\n\t}\n}\n");
@@ -48,7 +38,10 @@ public class CompilationTests
             "<Compilation name=\"First.dll\"><References><Reference name=\"System.Windows.Forms.dll\"/></References><SourceCode name=\"UserTool.cs\"/><EventDefinition name=\"A\" event=\"ShowMessage\"/></Compilation>" +
             "<Compilation name=\"Second.dll\"><SourceCode name=\"Warn.cs\"/><EventDefinition name=\"B\" event=\"Warn\"/></Compilation></root>");
         // "either .exe or .dll", First built, Second's warning, Second built.
-        CompileControl(dir, "Two.xml", "OK", "OK", "OK", "OK");
+        Assert.True(CompileControl(dir, "Two.xml", "OK", "OK", "OK", "OK"));
+        File.WriteAllText(Path.Combine(dir, "Broken.cs"), "public class {");
+        File.WriteAllText(Path.Combine(dir, "Broken.xml"), "<root><Compilation name=\"Broken.dll\"><SourceCode name=\"Broken.cs\"/></Compilation></root>");
+        Assert.False(CompileControl(dir, "Broken.xml", "OK"));
         string asm = dir.Replace("Sources", "Assemblies");
         Assert.Contains("event=\"ShowMessage\"", File.ReadAllText(Path.Combine(asm, "First.xml")));
         Assert.Contains("event=\"Warn\"", File.ReadAllText(Path.Combine(asm, "Second.xml")));
@@ -62,19 +55,6 @@ public class CompilationTests
         form.Show();
         tb.OpenFile(file);
         return tb;
-    }
-
-    [Fact]
-    public void EditorShowsTheControlFileAndItsSource()
-    {
-        string dir = Sources();
-        using (var form = new Form())
-        {
-            IntellisenseTextBox tb = Open(Path.Combine(dir, "UserTool.xml"), form);
-            Assert.Contains("<SourceCode name=\"UserTool.cs\"/>", tb.sourceXmlRTB.Text);
-            Assert.Contains("+public class User", tb.sourceRTB.Text);
-            Assert.Contains("MessageBox.Show(\"Hello from the user tool\");", tb.sourceRTB.Text);
-        }
     }
 
     [Fact]

@@ -249,10 +249,14 @@ public class FenteroToolTests
         try
         {
             var f = Start();
+            // An edit made in Develop is saved before the tool is compiled.
+            Click(f, "modesToolStripMenuDevelop");
+            var editor = (IntellisenseTextBox)Find(f, "matrixPanel").Controls[0];
+            editor.sourceRTB.Text = editor.sourceRTB.Text.Replace("Hello from the user tool", "Hello from the edited tool");
             Assert.Equal(new[] { "Compilation successfull" }, Run(() => { Click(f, "filesToolStripMenuRestartWithLibraries"); Pump(() => f.IsDisposed); }));
             Assert.Equal(bin + "|" + typeof(FenteroForm).Assembly.Location, TestHome.WaitRecorded());
             using (f = Start())
-                Assert.Equal(new[] { "Hello from the user tool" }, Run(() => Click(f, "User message")));
+                Assert.Equal(new[] { "Hello from the edited tool" }, Run(() => Click(f, "User message")));
         }
         finally
         {

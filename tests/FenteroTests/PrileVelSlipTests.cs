@@ -17,6 +17,7 @@ public class PrileVelSlipTests
         Assert.Equal("-1,000,000,000,000", I("-1000000000000").ToString());
         Assert.Equal("15,511,210,043,330,985,984,000,000", Integer.Factorial(25).ToString());
         Assert.Equal("1,521,000,000", Integer.MagicSum(25, 2, 3, true).ToString());
+        Assert.Equal("1", Integer.Calculate("18446744073709551617 - 18446744073709551616").ToString());
     }
 
     [Fact]

@@ -63,12 +63,11 @@ static class Ui
     public static T Answer<T>(Func<T> action, params string[] buttons)
     {
         int next = 0;
-        var texts = new System.Collections.Generic.List<string>();
         var timer = new Timer { Interval = 200 };
         timer.Tick += (s, e) =>
         {
             if (next >= buttons.Length) return;
-            Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal || x is not null && x.GetType().Name.Contains("MessageBox"));
+            Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal || x.GetType().Name.Contains("MessageBox"));
             Button b = f == null ? null : Find(f, buttons[next]);
             if (b == null) return;
             next++;

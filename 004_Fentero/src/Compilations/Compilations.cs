@@ -276,7 +276,8 @@ namespace Fentero.Compilations{
 		public static bool CompileControl(string xmlFile)
 		{
 			// Each Compilation element is read and run in document order; a null result from
-			// ReadCompilation is skipped.
+			// ReadCompilation is skipped. The result tells whether every compilation succeeded.
+			bool ok=true;
 			using (XmlTextReader r = new XmlTextReader(xmlFile)) 
 			{
 				// A null resolver stops external entities and DTDs from being fetched while
@@ -290,7 +291,7 @@ namespace Fentero.Compilations{
 							switch(r.Name){
 								case "Compilation":		
 									Compilation comp = ReadCompilation(r); 
-									if(comp!=null) RunCompilation(comp);
+									if(comp!=null) ok&=RunCompilation(comp);
 									break;
 							}
 							break;
@@ -298,8 +299,7 @@ namespace Fentero.Compilations{
 					}
 				}
 			}
-			// The result is always false whatever the compilations did.
-			return false;
+			return ok;
 		}
 	}
 }

@@ -42,6 +42,7 @@ namespace Fentero.FileDescriptions
 		public HyperConsole Console;
 		internal Hypercube<Numeric<int>,int> cube;		// the last cube Tools > Hypercube made
 		protected Control matrix;						// the form's matrixPanel
+		IntellisenseTextBox editor;						// the Develop editor, saved before a restart
 		string mode;
 		string language;
 		string file;
@@ -116,7 +117,7 @@ namespace Fentero.FileDescriptions
 		/// </summary>
 		public void Changed(TextChangedEventArgs e)
 		{
-			if(changed && MessageBox.Show(e.Prompt,"Console",MessageBoxButtons.YesNo)==DialogResult.Yes)
+			if(changed && IsMode("FileSetup") && MessageBox.Show(e.Prompt,"Console",MessageBoxButtons.YesNo)==DialogResult.Yes)
 			{
 				SaveSetup();
 			}
@@ -153,7 +154,7 @@ namespace Fentero.FileDescriptions
 		/// </summary>
 		public void ShowDevelop()
 		{
-			IntellisenseTextBox editor=new IntellisenseTextBox();
+			editor=new IntellisenseTextBox();
 			matrix.Controls.Clear();
 			matrix.Controls.Add(editor);
 			editor.OpenFile(Path.Combine(SetupMgr.Folder,"Sources","UserTool.xml"));
@@ -210,15 +211,22 @@ namespace Fentero.FileDescriptions
 			{
 				string cwd=Directory.GetCurrentDirectory();
 				Directory.CreateDirectory(Path.Combine(SetupMgr.Folder,"Assemblies"));
-				Directory.SetCurrentDirectory(Path.Combine(SetupMgr.Folder,"Sources"));
-				Compilations.Compilations.CompileControl("UserTool.xml");
-				Directory.SetCurrentDirectory(cwd);
-				foreach(string name in new string[]{"UserTool.dll","UserTool.xml"})
+				if(editor!=null)
 				{
-					File.Copy(Path.Combine(SetupMgr.Folder,"Assemblies",name),name,true);
+					editor.SaveFile();
 				}
-				Process.Start("mono","\""+typeof(hyperManager).Assembly.Location+"\"");
-				Console.Box.FindForm().Close();
+				Directory.SetCurrentDirectory(Path.Combine(SetupMgr.Folder,"Sources"));
+				bool built=Compilations.Compilations.CompileControl("UserTool.xml");
+				Directory.SetCurrentDirectory(cwd);
+				if(built)
+				{
+					foreach(string name in new string[]{"UserTool.dll","UserTool.xml"})
+					{
+						File.Copy(Path.Combine(SetupMgr.Folder,"Assemblies",name),name,true);
+					}
+					Process.Start("mono","\""+typeof(hyperManager).Assembly.Location+"\"");
+					Console.Box.FindForm().Close();
+				}
 			}));
 		}
 		/// <summary>
