@@ -121,7 +121,10 @@ namespace PrileVel
         // cofactor expansion along the first row
         public Rational Determinant()
         {
-            // Recursion stops at 1x1. The cost grows as Dim factorial.
+            // Recursion stops at 1x1; the empty minor of a 1x1 has determinant 1. The cost grows as
+            // Dim factorial.
+            if (Dim == 0)
+                return new Rational((Integer)1);
             if (Dim == 1)
                 return matrix[0][0];
 

@@ -926,6 +926,7 @@ namespace PrileVel
         public static Integer Calculate(string str)
         {
             char[] sign = new char[] { '^', '*', '/', '%', '_', '+', '-' };
+            char[][] levels = { new char[] { '+', '-' }, new char[] { '_' }, new char[] { '*', '/', '%' }, new char[] { '^' } };
             int ind;
             List<string> op = new List<string>();
             // The first "(" is found, then the first ")" after it, then the last "(" before that
@@ -962,29 +963,32 @@ namespace PrileVel
                                 if (str.IndexOfAny(sign, 1) > 0)
                                 {
                                     ind = -1;
-                                    // Signs are searched from the end of the array: '-' first,
-                                    // then '+', '_', '%', '/', '*', '^'. So operators near the end
-                                    // of the array bind loosest.
-                                    for (int to = sign.Length; ind == -1 && --to >= 0; ind = str.IndexOf(sign[to], 1)) ;
+                                    // Signs are searched by level, loosest first: '+' and '-',
+                                    // then '_', then '*', '/' and '%', then '^'.
+                                    int to = -1;
+                                    while (ind == -1 && ++to < levels.Length)
+                                    {
+                                        ind = str.IndexOfAny(levels[to], 1);
+                                    }
                                     if (ind == -1)
                                     {
                                         return Calculate(str);
                                     }
-                                    string opero = str.Substring(ind, 1);
-                                    // The string is split at every occurrence of that one
-                                    // operator, and the parts are then folded left to right, so
-                                    // "8-3-2" gives 3.
+                                    List<string> opero = new List<string>();
+                                    // The string is split at every operator of that level, and
+                                    // the parts are then folded left to right, so "8-3+2" gives 7.
                                     while (ind > 0)
                                     {
                                         op.Add(str.Substring(0, ind).Trim());
+                                        opero.Add(str.Substring(ind, 1));
                                         str = str.Substring(ind + 1).Trim();
-                                        ind = str.IndexOf(opero);
+                                        ind = str.IndexOfAny(levels[to]);
                                     }
                                     op.Add(str);
                                     Integer answ = Calculate(op[0]);
                                     for (int i = 1; i < op.Count; i++)
                                     {
-                                        answ = calculate(answ, opero, op[i]);
+                                        answ = calculate(answ, opero[i - 1], op[i]);
                                     }
                                     return answ;
                                 }
@@ -1575,25 +1579,9 @@ namespace PrileVel
             int s = 0;
             if (y.ints.Length > 1)
             {
-                // The value is shifted right so that about 40 to 64 significant bits remain as a
-                // ulong, and the power of two is put back with Math.Pow.
+                // The value is shifted right so that its top two words remain as a ulong, of which
+                // the double keeps the top 53 bits, and the power of two is put back with Math.Pow.
                 s = 32 * (y.ints.Length - 2);
-                if ((y.ints[y.ints.Length - 1] & 0xff000000) != 0)
-                {
-                    s += 32;
-                }
-                else if ((y.ints[y.ints.Length - 1] & 0xff0000) != 0)
-                {
-                    s += 24;
-                }
-                else if ((y.ints[y.ints.Length - 1] & 0xff00) != 0)
-                {
-                    s += 16;
-                }
-                else if ((y.ints[y.ints.Length - 1] & 0xff) != 0)
-                {
-                    s += 8;
-                }
             }
             double x = (ulong)(y >> s);
             x *= Math.Pow(2, s);

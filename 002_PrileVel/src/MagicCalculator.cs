@@ -310,8 +310,8 @@ namespace PrileVel
                         break;
                     default:
                         {
-                            // The digits box must hold an int, else int.Parse throws, and that
-                            // exception is not caught here.
+                            // The digits box must hold an int, else int.Parse throws, and the
+                            // catch below shows its message.
                             int digits = int.Parse(dgs[idx].Text);
                             Rational.digits = digits;
                             // Cleared so that text collected during this run is not mixed with
@@ -354,13 +354,12 @@ namespace PrileVel
                         break;
                 }
             }
-            catch (System.ArithmeticException e)
+            catch (System.Exception e)
             {
-                // Only ArithmeticException is shown in the result box; other exceptions reach the
-                // caller.
+                // Every error of the arithmetic or of a mistyped box is shown in the result box.
                 tb4[idx].Text = e.Message;
             }
-            // Runs after the catch as well, but not when another exception type escapes.
+            // Runs after the catch as well.
             Cursor.Current = Cursors.Arrow;
             return "";
         }

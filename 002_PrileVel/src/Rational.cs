@@ -41,16 +41,19 @@ namespace PrileVel {
 
 			Integer enumerator=n.Dpart*n.Ipart+n.Npart;
 			Integer b=x.Dpart*x.Ipart+x.Npart;
+			if (x.negative) b=-b;
 			// Scales the numerator so that, after taking the n.Dpart root, dividing by x.Dpart
 			// once restores the fraction, e.g. b/D with enumerator 1 gives b*D^(r-1) = (b/D)*D^r.
 			Integer rootmenot=b*Integer.Power(x.Dpart,enumerator-1,n.Dpart);			
 			rootmenot=Integer.Power(rootmenot, n.Dpart ,enumerator);
+			if (!rootmenot.IsNumber())
+				return new Rational(rootmenot);
 			Rational y=new Rational(rootmenot);
 			y/=x.Dpart;
 			// The check runs only when a Label is attached; a mismatch just changes the label
 			// text, and the returned value is unchanged.
 			if (Display != null && Power(y,n) != x)
-				Display.Text="Approximation ";
+				Display.Text="Approximately ";
 			return y;
 		}
 
@@ -344,23 +347,22 @@ namespace PrileVel {
 		}
 
 		private static Rational floor(Rational x) {
-			return new Rational(x.Ipart,(Integer) 0,(Integer) 1);
+			return new Rational(x.negative,x.Ipart,(Integer) 0,(Integer) 1);
 		}
 		
 		public static Rational operator %(Rational x,Rational y) {
 			if (+x<+y) return x;
-			// Computes x - floor(x/y)*y, where floor takes only the whole part of the magnitude,
-			// e.g. 7/2 % 1 = 1/2.
+			// Computes x - floor(x/y)*y, where floor takes the whole part with its sign, so the
+			// remainder has the sign of x as for Integer, e.g. 7/2 % 1 = 1/2 and -7 % 3 = -1.
 			return new Rational(x-floor(x/y)*y);
 		}
 
 		public static Rational operator +(Rational x,Integer y) {
-			// Adds to the whole part and lets the constructor re-normalise the sign.
-			return new Rational(x.Ipart+y,x.Npart,x.Dpart);
+			return x+new Rational(y);
 		}
 		
 		public static Rational operator +(Integer y,Rational x) {
-			return new Rational(x.Ipart+y,x.Npart,x.Dpart);
+			return new Rational(y)+x;
 		}
 
 		public static Rational operator -(Rational x,Integer y) {
@@ -368,7 +370,7 @@ namespace PrileVel {
 		}
 		
 		public static Rational operator -(Integer y,Rational x) {
-			return new Rational(y-x.Ipart,x.Npart,x.Dpart);
+			return new Rational(y)-x;
 		}
 
 		public static bool operator ==(Rational xx,Rational yy) {
@@ -477,6 +479,7 @@ namespace PrileVel {
 			str=str.Replace(" - "," ~ ");
 
 			char[] op={'^','*','\\','%','_','+','~'};
+			char[][] levels={new[]{'+','~'},new[]{'_'},new[]{'*','\\','%'},new[]{'^'}};
 			int index;
 			var stap=new System.Collections.Generic.List<string>();
 
@@ -504,22 +507,23 @@ namespace PrileVel {
 
 			if (str.IndexOfAny(op)>0) {
 				index=-1;
-				int i=op.Length;
-				while (index==-1 && (--i)>=0) index=str.IndexOf(op[i]);
+				int i=-1;
+				while (index==-1 && (++i)<levels.Length) index=str.IndexOfAny(levels[i]);
 				if (index==-1)
 					return Calculate(str);
-				string operm=str.Substring(index,1);
-				// Splits on every occurrence of the chosen operator and folds the pieces from left
-				// to right, e.g. "8 ~ 3 ~ 2" gives (8-3)-2.
+				var opers=new System.Collections.Generic.List<string>();
+				// Splits on every operator of the loosest level found and folds the pieces from left
+				// to right, e.g. "8 ~ 3 + 2" gives (8-3)+2.
 				while (index>0) {
 					stap.Add(str.Substring(0,index).Trim());
+					opers.Add(str.Substring(index,1));
 					str=str.Substring(index+1).Trim();
-					index=str.IndexOf(operm);
+					index=str.IndexOfAny(levels[i]);
 				}
 				stap.Add(str);
 				Rational rtn=Calculate(stap[0]);
 				for (i=1; i<stap.Count; i++)
-					rtn=calculate(rtn,operm,stap[i]);
+					rtn=calculate(rtn,opers[i-1],stap[i]);
 				return rtn;
 			}
 			return calculate(str);
@@ -606,7 +610,8 @@ namespace PrileVel {
 			Ipart=(Integer) 0; Npart=(Integer) 0; Dpart=(Integer) 1;
 
 			negative=val<0;
-			Ipart=+val;
+			// An Impossible value, such as an even root of a negative, stays Impossible.
+			Ipart=val.IsNumber()?+val:val;
 			Npart=(Integer) 0;
 			Dpart=(Integer) 1;
 		}
@@ -678,7 +683,9 @@ namespace PrileVel {
 		}
 
 		public static explicit operator double(Rational x) {
-			double y=(double) x.Ipart+(double) x.Npart/(double) x.Dpart;
+			// The fraction is divided in Integer arithmetic first, to 64 binary places, so that
+			// a numerator and denominator beyond the range of double still give its value.
+			double y=(double) x.Ipart+(double) ((x.Npart<<64)/x.Dpart)/Math.Pow(2,64);
 			if (!(x.negative))
 				return y;
 			return -y;

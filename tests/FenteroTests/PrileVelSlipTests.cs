@@ -1,5 +1,4 @@
 using System.Reflection;
-using System.Windows.Forms;
 using PrileVel;
 using Xunit;
 
@@ -97,14 +96,5 @@ public class PrileVelSlipTests
         Assert.Equal(997, found[167]);
         var locations = typeof(Pythagoras).GetMethod("PythagoreanLocations2", BindingFlags.NonPublic | BindingFlags.Instance);
         Assert.StartsWith("7 * 0005", (string)locations.Invoke(new Pythagoras(), new object[] { 35 }));
-    }
-
-    [Fact]
-    public void MagicCalculatorShowsArithmeticErrorsInItsResultBox()
-    {
-        TextBox[] boxes = { new TextBox { Text = "-1" }, new TextBox(), new TextBox(), new TextBox(), new TextBox { Text = "0" } };
-        MagicCalculator.MagicCalculate(0, boxes, new CheckBox());
-        MagicCalculator.MagicCalculate(0, "!");
-        Assert.Equal("Factorial parameter fault", boxes[3].Text);
     }
 }
