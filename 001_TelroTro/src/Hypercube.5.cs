@@ -69,9 +69,10 @@ namespace TelroTro {
              
         /// <summary>
         /// Parses a product formula by trying forms in a fixed order: a leading brace group (joined
-        /// with &amp;), parentheses with an optional name before "*" or after "*", a plain '*'
-        /// chain, a '_' permutation with [..], then names starting with "N" or "Pan". Anything else
-        /// returns null. The order matters: testing '*' before '(' would split inside parentheses.
+        /// with &amp;), "Pan(...)", parentheses with an optional name before "*" or after "*", a
+        /// plain '*' chain, a '_' permutation with [..], then names starting with "N". Anything else
+        /// returns null. The order matters: testing '*' before '(' would split inside parentheses,
+        /// and testing '(' before "Pan" would never reach the Pan transform.
         /// </summary>
         Hypercube<T, U> HypercubeMath(string prod) {
             prod = prod.Trim();	
@@ -81,6 +82,8 @@ namespace TelroTro {
                 // & (b & c).
                 Hypercube<T, U> f = HypercubeMath(fs), l = HypercubeMath(ls);
                 return f & l;}
+            if(prod.IndexOf("Pan") == 0)
+                return HypercubePan(prod);
             if(prod.IndexOf('(') >= 0) {
                 string v, p, a;
                 v = prod.Substring(0, prod.IndexOf('(')).Trim();
@@ -132,8 +135,6 @@ namespace TelroTro {
             }
             if(prod.IndexOf('N') == 0)
                 return HypercubeNormal(prod);//NxN
-            if(prod.IndexOf("Pan") == 0)
-                return HypercubePan(prod);
             return null;
         }
         #endregion

@@ -23,14 +23,14 @@ namespace TelroTro
         /// <summary>
         /// The numberrange line, then one line with, for r = 1..Dim, "OK" when every unbroken
         /// r-agonal sums to the magic sum (else "not-r-agonal") and, for r = 2..Dim, "OK" when every
-        /// broken one does too (else "not-pan-r-agonal"). A beam gets the numberrange line only.
+        /// broken one does too (else "not-pan-r-agonal"). A beam, or a cube whose numberrange fails,
+        /// has no magic sum, so every r-agonal reads "not".
         /// </summary>
         public string QualificationString()
         {
             long magsum; string s;
-            if (!Qualified(out magsum, out s))
-                return s + "\r\n";
-            return s + "\r\n" + Agonals(magsum, false) + "\t" + Agonals(magsum, true) + "\r\n";
+            bool qualified = Qualified(out magsum, out s);
+            return s + "\r\n" + Agonals(magsum, false, qualified) + "\t" + Agonals(magsum, true, qualified) + "\r\n";
         }
 
         /// <summary>
@@ -106,14 +106,13 @@ namespace TelroTro
         /// <summary>
         /// "OK" or "not-r-agonal" for each r (pan: r = 2..Dim over all wrapped lines, else r =
         /// 1..Dim over the lines through a corner), tab-separated; once an r fails, every higher r
-        /// is "not" as well.
+        /// is "not" as well, and all are when ok starts false.
         /// </summary>
-        string Agonals(long magsum, bool pan)
+        string Agonals(long magsum, bool pan, bool ok = true)
         {
             string s = "";
             int codes = (int)Math.Pow(3, Dim);
             int[] vec = new int[Dim];
-            bool ok = true;
             for (int r = pan ? 2 : 1; r <= Dim; r++)
             {
                 for (int v = (codes + 1) / 2; v < codes && ok; v++)

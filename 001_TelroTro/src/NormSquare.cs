@@ -29,9 +29,16 @@ namespace TelroTro
             sw.WriteLine(square.QString());
         }
 
-        public static bool operator >(NormSquare<T, U> n1, NormSquare<T, U> n2) => n1.square > n2.square;
+        /// <summary>
+        /// Above 0 when n1 has the higher Dim, or the same Dim and the higher Order: cubes of another
+        /// shape are ordered by these first, so that normalize's insertion sort has one order.
+        /// </summary>
+        static int Shape(NormSquare<T, U> n1, NormSquare<T, U> n2) =>
+            n1.square.Dim != n2.square.Dim ? n1.square.Dim - n2.square.Dim : n1.square.Order - n2.square.Order;
 
-        public static bool operator <(NormSquare<T, U> n1, NormSquare<T, U> n2) => n1.square < n2.square;
+        public static bool operator >(NormSquare<T, U> n1, NormSquare<T, U> n2) => Shape(n1, n2) > 0 || Shape(n1, n2) == 0 && n1.square > n2.square;
+
+        public static bool operator <(NormSquare<T, U> n1, NormSquare<T, U> n2) => Shape(n1, n2) < 0 || Shape(n1, n2) == 0 && n1.square < n2.square;
 
         public static bool operator ==(NormSquare<T, U> n1, NormSquare<T, U> n2) => n1.square == n2.square;
 

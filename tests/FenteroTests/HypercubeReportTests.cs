@@ -121,7 +121,7 @@ public class HypercubeReportTests
         Assert.StartsWith("\tnumberrange ERROR", twice.SquareQualifier());
         Assert.Equal(-1, twice.Typing());
         H rectangle = new H(Path.Combine(TestHome.FenteRo, "fentero"), "Cubes.xml", "RECTANGLE : Three by two");
-        Assert.Equal("analitic numberrange ok\r\n", rectangle.QualificationString());
+        Assert.Equal("analitic numberrange ok\r\nnot-1-agonal\tnot-2-agonal\tnot-pan-2-agonal\r\n", rectangle.QualificationString());
     }
 
     [Fact]

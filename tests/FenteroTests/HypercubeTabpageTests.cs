@@ -7,43 +7,26 @@ using TelroTro;
 using Xunit;
 
 /// <summary>
-/// The list actions of a HypercubeTabpage on cube files of the tests' own, clicked in the list's
-/// context menu, and the order-4 squares page.
+/// The list actions of a HypercubeTabpage, clicked in the list's context menu, on the shipped cube
+/// file (first entry: an order-4 magic cube numbered 1 to 64) and on squares of the test's own, and
+/// the order-4 squares page.
 /// </summary>
 public class HypercubeTabpageTests : IDisposable
 {
     readonly string dir = Path.Combine(Path.GetTempPath(), "fentero-ht-" + Guid.NewGuid().ToString("N"));
     readonly string outdir;
+    static readonly string Shipped = Path.Combine(TestHome.FenteRo, "fentero");
 
     public HypercubeTabpageTests()
     {
+        TestHome.Ready();
         outdir = Path.Combine(dir, "out");
         Directory.CreateDirectory(outdir);
-        // c: a magic cube of order 4, n complemented in the cells with an odd count of inner coordinates
-        string cube = "";
-        for (int z = 0; z < 4; z++)
-        {
-            cube += "<square>";
-            for (int y = 0; y < 4; y++)
-            {
-                cube += "<row>";
-                for (int x = 0; x < 4; x++)
-                {
-                    int n = x + 4 * y + 16 * z, inner = (x % 3 > 0 ? 1 : 0) + (y % 3 > 0 ? 1 : 0) + (z % 3 > 0 ? 1 : 0);
-                    cube += (inner % 2 == 0 ? n + 1 : 64 - n) + " ";
-                }
-                cube += "</row>";
-            }
-            cube += "</square>";
-        }
-        File.WriteAllText(Path.Combine(dir, "cubes.xml"), "<FENTERO><CUBE name=\"c\" order=\"4\">" + cube + "</CUBE></FENTERO>");
-        // p pandiagonal, m magic, d not magic, k (order 8) magic, quarterpan and with knight lines
+        // p pandiagonal, m magic, d not magic
         File.WriteAllText(Path.Combine(dir, "squares.xml"), "<FENTERO>"
             + Square("p", "1 8 13 12", "14 11 2 7", "4 5 16 9", "15 10 3 6")
             + Square("m", "16 3 2 13", "5 10 11 8", "9 6 7 12", "4 15 14 1")
             + Square("d", "2 1 3 4", "5 6 7 8", "9 10 11 12", "13 14 15 16")
-            + Square("k", "1 24 57 48 59 46 3 22", "58 47 2 23 4 21 60 45", "8 17 64 41 62 43 6 19", "63 42 7 18 5 20 61 44",
-                "16 25 56 33 54 35 14 27", "55 34 15 26 13 28 53 36", "9 32 49 40 51 38 11 30", "50 39 10 31 12 29 52 37")
             + "</FENTERO>");
     }
 
@@ -53,6 +36,8 @@ public class HypercubeTabpageTests : IDisposable
     {
         return "<SQUARE name=\"" + name + "\" order=\"" + rows.Length + "\"><row>" + string.Join("</row><row>", rows) + "</row></SQUARE>";
     }
+
+    HypercubeTabpage Cubes(params string[] actions) => Run(new HypercubeTabpage(Shipped, "Cubes.xml", outdir), actions);
 
     static ListBox List(HypercubeTabpage page) => (ListBox)((SplitContainer)page.Controls[0]).Panel1.Controls[0];
 
@@ -72,9 +57,9 @@ public class HypercubeTabpageTests : IDisposable
     [Fact]
     public void IterateAxialPermsShowsTheSixVariantsAndRemovesOne()
     {
-        HypercubeTabpage page = Run(new HypercubeTabpage(dir, "cubes.xml", outdir), "iterate (Axial perms)");
+        HypercubeTabpage page = Cubes("iterate (Axial perms)");
         TabControl tabs = Results(page);
-        Assert.Equal(new[] { "^[0,1,2]", "^[0,2,1]", "^[1,0,2]", "^[1,2,0]", "^[2,0,1]", "^[2,1,0]" }.Select(s => "CUBE : c" + s),
+        Assert.Equal(new[] { "^[0,1,2]", "^[0,2,1]", "^[1,0,2]", "^[1,2,0]", "^[2,0,1]", "^[2,1,0]" }.Select(s => "CUBE : Magic 4" + s),
             tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
         Assert.Equal("6", List(page).Items[List(page).Items.Count - 1]);
         tabs.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "remove").PerformClick();
@@ -85,56 +70,57 @@ public class HypercubeTabpageTests : IDisposable
     public void IterateDIKeepsTheDigitPermutationsThatKeepTheCornerSum()
     {
         // corner sum 1 + 22 - 2 = 21 (bits 0, 2, 4): kept are the 3! * 3! permutations keeping even and odd digits apart
-        HypercubeTabpage page = Run(new HypercubeTabpage(dir, "cubes.xml", outdir), "iterate DI");
+        HypercubeTabpage page = Cubes("iterate DI");
         string[] names = Results(page).TabPages.Cast<TabPage>().Select(p => p.Text).ToArray();
         Assert.Equal(36, names.Length);
-        Assert.All(names, n => Assert.Matches(@"^CUBE : c#\[[024],\d,[024],\d,[024],\d\]$", n));
+        Assert.All(names, n => Assert.Matches(@"^CUBE : Magic 4#\[[024],\d,[024],\d,[024],\d\]$", n));
         Assert.Equal("36", List(page).Items[List(page).Items.Count - 1]);
     }
 
     [Fact]
     public void IterateDropsTheVariantsEqualUnderAxialPermsAndReflections()
     {
-        HypercubeTabpage page = Run(new HypercubeTabpage(dir, "cubes.xml", outdir), "iterate");
+        HypercubeTabpage page = Cubes("iterate");
         Assert.Equal(6, Results(page).TabPages.Count);
-        Assert.Equal("CUBE : c#[0,1,2,3,4,5]", Results(page).TabPages[0].Text);
+        Assert.Equal("CUBE : Magic 4#[0,1,2,3,4,5]", Results(page).TabPages[0].Text);
         Assert.Equal("6", List(page).Items[List(page).Items.Count - 1]);
     }
 
     [Fact]
-    public void NormalizeAfterIterateWritesTheCubeOnceAndSkipsTheCount()
+    public void NormalizeWritesEachCubeOnceAndOnlyMagicSquaresAsMagic()
     {
-        Run(new HypercubeTabpage(dir, "cubes.xml", outdir), "iterate (Axial perms)", "normalize");
-        string[] norm = Report("cubesnorm.txt");
-        Assert.Single(norm);
-        Assert.StartsWith("1\tCUBE : c\t01 48 32 49 ", norm[0]);
-        Assert.Empty(Report("cubesmagic.txt"));
+        Cubes("iterate (Axial perms)", "normalize");
+        // the six axial variants are the cube, and Lo Shu transposed is Lo Shu, in the normal position
+        Assert.Equal(new[] { "CUBE : Layers", "CUBE : Magic 4", "CUBE : Natural 3", "RECTANGLE : Three by two", "SQUARE : Digit",
+            "SQUARE : Durer", "SQUARE : Knight 8", "SQUARE : Lo Shu", "SQUARE : Normal 4" }, Names(Report("Cubesnorm.txt")));
+        // not the repeated numbers of Digit, nor the rectangle, which has no magic sum
+        Assert.Equal(new[] { "SQUARE : Durer", "SQUARE : Knight 8", "SQUARE : Lo Shu" }, Names(Report("Cubesmagic.txt")));
     }
 
     [Fact]
     public void NormalizeSortsTheSquaresIntoTheMagicAndPanmagicReports()
     {
         Run(new HypercubeTabpage(dir, "squares.xml", outdir), "normalize");
-        Assert.Equal(new[] { "SQUARE : d", "SQUARE : k", "SQUARE : m", "SQUARE : p" }, Names(Report("squaresnorm.txt")));
-        Assert.Equal(new[] { "SQUARE : k", "SQUARE : m", "SQUARE : p" }, Names(Report("squaresmagic.txt")));
+        Assert.Equal(new[] { "SQUARE : d", "SQUARE : m", "SQUARE : p" }, Names(Report("squaresnorm.txt")));
+        Assert.Equal(new[] { "SQUARE : m", "SQUARE : p" }, Names(Report("squaresmagic.txt")));
         Assert.Equal(new[] { "1\tSQUARE : p\t01 08 13 12 14 11 02 07 04 05 16 09 15 10 03 06 " }, Report("squarespanmagic.txt"));
     }
 
     [Fact]
     public void QualifyAllListsOnlyTheQuarterpanKnightSquare()
     {
-        Run(new HypercubeTabpage(dir, "squares.xml", outdir), "qualify all");
-        string[] lines = Report("squares.txt");
+        Cubes("qualify all");
+        string[] lines = Report("Cubes.txt");
         Assert.Single(lines);
-        Assert.StartsWith("1 SQUARE : k\tNORM\tQuarterpan", lines[0]);
+        Assert.StartsWith("1 SQUARE : Knight 8\tNORM\tQuarterpan", lines[0]);
     }
 
     [Fact]
     public void StructureAllKeepsTheReportOfUntypedCubes()
     {
-        Run(new HypercubeTabpage(dir, "cubes.xml", outdir), "structure all");
-        Assert.Equal(new[] { "cubesXXXX.txt" }, Directory.GetFiles(outdir).Select(Path.GetFileName));
-        Assert.StartsWith("CUBE : c\tNORM", Report("cubesXXXX.txt").Single());
+        Cubes("structure all");
+        Assert.Equal(new[] { "CubesV.txt", "CubesXII.txt", "CubesXIII.txt", "CubesXXXX.txt" }, Directory.GetFiles(outdir).Select(Path.GetFileName).OrderBy(f => f));
+        Assert.StartsWith("CUBE : Magic 4\tNORM", Report("CubesXXXX.txt")[0]);
     }
 
     [Fact]

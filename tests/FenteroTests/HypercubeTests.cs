@@ -73,6 +73,13 @@ public class HypercubeTests
     }
 
     [Fact]
+    public void PanProductionGivesThePanTransformOfItsInnerProduct()
+    {
+        // The Pan transform of N_2*N_2 is a pandiagonal square.
+        Assert.Equal("0 14 5 11/13 3 8 6/10 4 15 1/7 9 2 12", Text(new H(2, 4, "P", "Pan(N_2*N_2)")));
+    }
+
+    [Fact]
     public void CheckTellsZeroOrOneBasedNumbering()
     {
         H lo = Read("SQUARE : Lo Shu");
