@@ -676,10 +676,11 @@ namespace Intellisense
                 }
             }
 
+            // The caret goes back before the colour is reset to black, so that the word coloured
+            // last keeps its colour.
+            Select(start, 0);
             SelectionColor = Color.Black;
             this.ResumeLayout();
-
-            SelectionStart = start;
         }
 
         List<string> treenode(TreeNode nod, string pr, string ns)
@@ -734,22 +735,24 @@ namespace Intellisense
         void ColorAll(string itm, Color colr)
         {
             int index = -1;
-            // Each Find selects the match, and the colour is then applied to that selection.
-            // Searching resumes one character past the match start, so every whole-word,
-            // case-sensitive occurrence is coloured.
+            // Each match that Find gives is selected, and the colour is then applied to that
+            // selection. Searching resumes one character past the match start, so every
+            // whole-word, case-sensitive occurrence is coloured.
             while ((index = Find(itm, index + 1, RichTextBoxFinds.WholeWord | RichTextBoxFinds.MatchCase)) >= 0)
             {
+                Select(index, itm.Length);
                 SelectionColor = colr;
             }
         }
 
         /// <summary>
-        /// Every call adds another KeyDown and MouseDown handler and a new list box. LoadFile calls
-        /// this on each load, so repeated loads stack up handlers.
+        /// Every call adds another KeyDown, KeyPress and MouseDown handler and a new list box.
+        /// LoadFile calls this on each load, so repeated loads stack up handlers.
         /// </summary>
         void Init()
         {
             KeyDown += new KeyEventHandler(editorTextbox_KeyDown);
+            KeyPress += new KeyPressEventHandler(editorTextbox_KeyPress);
             MouseDown += new MouseEventHandler(editorTextbox_MouseDown);
 
             intellisenseListBox = new IntellisenseListBox(); ;
@@ -864,23 +867,31 @@ namespace Intellisense
 
                 default:
                     intellisenseListBox.Hide();
-                    if (!Char.IsControl((char)e.KeyValue))
-                    {
-                        // The key has not been inserted yet, so it is appended to get the word as
-                        // it will be. KeyValue is a key code, not always the typed character.
-                        txt = getLastWord() + (char)e.KeyValue;
-                        if (intellisenseListBox.Selector(txt))
-                        {
-                            p = this.GetPositionFromCharIndex(this.SelectionStart);
-                            p.Y += (int)Math.Ceiling(this.Font.GetHeight()) + 2;
-                            p.X += 2;
-                            intellisenseListBox.Location = p;
-                            intellisenseListBox.BringToFront();
-                            intellisenseListBox.Show();
-
-                        }
-                    }
                     break;
+            }
+        }
+
+        /// <summary>
+        /// The typed character, other than a control character or the '.' that KeyDown handles,
+        /// filters the list.
+        /// </summary>
+        void editorTextbox_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            if (!Char.IsControl(e.KeyChar) && e.KeyChar != '.')
+            {
+                // The key has not been inserted yet, so it is appended to get the word as it will
+                // be.
+                string txt = getLastWord() + e.KeyChar;
+                if (intellisenseListBox.Selector(txt))
+                {
+                    Point p = this.GetPositionFromCharIndex(this.SelectionStart);
+                    p.Y += (int)Math.Ceiling(this.Font.GetHeight()) + 2;
+                    p.X += 2;
+                    intellisenseListBox.Location = p;
+                    intellisenseListBox.BringToFront();
+                    intellisenseListBox.Show();
+
+                }
             }
         }
 

@@ -107,13 +107,13 @@ namespace Intellisense
             }
             else
             {
-                // Substring tests, not prefix tests, so "A.Bc" also matches ns "A.Bcd" and the
-                // first child that matches wins.
+                // A child matches only as a whole part of ns, so "A.Bc" does not match ns "A.Bcd";
+                // the first child that matches wins.
                 if (ns.IndexOf(pr + nod.Text) >= 0)
                 {
                     foreach (TreeNode nd in nod.Nodes)
                     {
-                        if (ns.IndexOf(pr + nod.Text + "." + nd.Text) >= 0)
+                        if ((ns + ".").IndexOf(pr + nod.Text + "." + nd.Text + ".") >= 0)
                         {
                             return treenode(nd, pr + nod.Text + ".", ns);
                         }
@@ -145,7 +145,7 @@ namespace Intellisense
                 {
                     foreach (TreeNode nd in nod.Nodes)
                     {
-                        if (ns.IndexOf(nod.Text + "." + nd.Text) >= 0)
+                        if ((ns + ".").IndexOf(nod.Text + "." + nd.Text + ".") >= 0)
                         {
                             return treenode(nd, nod.Text + ".", ns);
                         }
@@ -257,17 +257,16 @@ namespace Intellisense
 
         public bool SelectorInit(string word)
         {
+            hulp = null;
             return Intellisenser(word);
         }
 
         /// <summary>
-        /// The first call snapshots the current items into hulp. Later calls filter that snapshot
-        /// by what follows the last '.' in word, as a case-insensitive prefix.
+        /// The first call after SelectorInit snapshots the current items into hulp. Later calls
+        /// filter that snapshot by what follows the last '.' in word, as a case-insensitive prefix.
         /// </summary>
         public bool Selector(string word)
         {
-            // hulp is never cleared here, so after SelectorInit loads new items a non-empty
-            // snapshot from before stays in use.
             if (hulp == null || hulp.Count == 0)
             {
                 hulp = new List<string>();

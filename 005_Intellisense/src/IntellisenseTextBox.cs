@@ -20,9 +20,9 @@ namespace Intellisense
 
         /// <summary>
         /// Walks or extends the path splt[idx..] under nod, adding at most one child per level and
-        /// reusing an existing child whose text matches exactly.
+        /// reusing an existing child whose text matches exactly; returns the node of the last part.
         /// </summary>
-        private void treenode(ref TreeNode nod, int idx, string[] splt)
+        private TreeNode treenode(ref TreeNode nod, int idx, string[] splt)
         {
             int x = -1;
             bool found = false;
@@ -43,8 +43,9 @@ namespace Intellisense
             if (idx < splt.Length - 1)
             {
                 TreeNode child = nod.Nodes[x];
-                treenode(ref child, idx + 1, splt);
+                return treenode(ref child, idx + 1, splt);
             }
+            return nod.Nodes[x];
         }
 
         /// <summary>
@@ -72,16 +73,15 @@ namespace Intellisense
                 if (str.IndexOf(s) >= 0)
                 {
                     strs = str.Substring(s.Length + 1).Split(splt);
-                    treenode(ref tn, 0, strs);
+                    TreeNode typeNode = treenode(ref tn, 0, strs);
                     MethodInfo[] methods = mod.GetMethods();
                     foreach (MethodInfo method in methods)
                     {
                         str = method.ToString();
                         if (str.IndexOf(s) >= 0)
                         {
-                            // Methods are hung on the last top-level child, which is the node just
-                            // matched or added only when the type's first segment was new.
-                            tn.Nodes[tn.Nodes.Count - 1].Nodes.Add(str);
+                            // Methods are hung on the node of their own type.
+                            typeNode.Nodes.Add(str);
                         }
                     }
                 }
@@ -136,13 +136,13 @@ namespace Intellisense
 
         private List<TreeNode> AssemblyTreeNodes(string file)
         {
-            // Reference names resolve against the application folder first and the fixed framework
-            // folder second.
+            // Reference names resolve against the application folder first and the running
+            // framework's folder second.
             List<string> refs = ReadReferences(file);
             List<TreeNode> nods = new List<TreeNode>();
 
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string dir2 = @"C:\WINDOWS\Microsoft.NET\Framework\v2.0.50727";
+            string dir2 = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory();
             TreeNode nod;
             foreach (string r in refs)
             {
@@ -235,7 +235,7 @@ namespace Intellisense
         private List<string> dirref(List<string> src)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
-            string dir2 = @"C:\WINDOWS\Microsoft.NET\Framework\v2.0.50727";
+            string dir2 = System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory();
             List<string> res = new List<string>();
             if (src == null) return res;
             string d;

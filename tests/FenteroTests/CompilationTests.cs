@@ -7,13 +7,12 @@ using Xunit;
 
 public class CompilationTests
 {
-    /// <summary>A fresh Sources folder with the shipped control file and source, and its Assemblies sibling.</summary>
+    /// <summary>A fresh Sources folder with the shipped control file and source, without the folders compilations write into.</summary>
     static string Sources()
     {
         TestHome.Ready();
         string dir = Path.Combine(Path.GetTempPath(), "fentero-compile-" + Guid.NewGuid().ToString("N"), "Sources");
         Directory.CreateDirectory(dir);
-        Directory.CreateDirectory(dir.Replace("Sources", "Assemblies"));
         foreach (string f in Directory.GetFiles(Path.Combine(TestHome.FenteRo, "Sources"))) File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
         return dir;
     }
@@ -45,6 +44,17 @@ public class CompilationTests
         string asm = dir.Replace("Sources", "Assemblies");
         Assert.Contains("event=\"ShowMessage\"", File.ReadAllText(Path.Combine(asm, "First.xml")));
         Assert.Contains("event=\"Warn\"", File.ReadAllText(Path.Combine(asm, "Second.xml")));
+    }
+
+    [Fact]
+    public void CompileControlMakesTheExecutablesFolderAndRunsTheProgram()
+    {
+        string dir = Sources();
+        File.WriteAllText(Path.Combine(dir, "Run.cs"), "public class Run\n{\n\tpublic static void Main()\n\t{\n\t\tSystem.IO.File.WriteAllText(\"ran.txt\", \"ran\");\n\t}\n}\n");
+        File.WriteAllText(Path.Combine(dir, "Run.xml"), "<root><Compilation name=\"Run.exe\"><SourceCode name=\"Run.cs\"/></Compilation></root>");
+        Assert.True(CompileControl(dir, "Run.xml", "OK"));
+        Assert.True(File.Exists(Path.Combine(dir.Replace("Sources", "Executables"), "Run.exe")));
+        Assert.Equal("ran", File.ReadAllText(Path.Combine(dir, "ran.txt")));
     }
 
     /// <summary>The editor on the control file in a shown form, as Modes > Develop places it.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -25,6 +26,23 @@ public class FenteroFormTests
             Assert.Equal(new[] { "Setup", "Files", "Languages", "Modes", "Tools", "Square", "Cube", "Help" },
                 Menu(f).Items.Cast<ToolStripItem>().Select(i => i.Text));
             Assert.Equal(Description("hyperManager"), Console(f).Text);
+        }
+    }
+
+    [Fact]
+    public void QuickZoomShowsTheMatrixPanelEnlargedBesideTheConsole()
+    {
+        using (var f = Start())
+        {
+            Click(f, "fileOpenCalculatorToolStripMenuItem");
+            var panels = (SplitContainer)f.Controls.Find("splitContainer3", true)[0];
+            Control zoom = panels.Panel1.Controls[0];
+            Assert.True(zoom.Width > 0 && panels.Panel1.Right <= panels.Panel2.Left);
+            Assert.Same(Console(f), panels.Panel2.Controls[0]);
+            var bmp = new Bitmap(zoom.Width, zoom.Height);
+            zoom.DrawToBitmap(bmp, new Rectangle(Point.Empty, zoom.Size));
+            // the calculator's x box, at (60, 10) in the panel, drawn at twice that place
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(300, 40).ToArgb());
         }
     }
 

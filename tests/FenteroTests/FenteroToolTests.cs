@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -82,15 +83,17 @@ public class FenteroToolTests
             Run(() => Click(f, "toolsToolStripMenuHypercube"), d => Press(d, "OK"));
             Form window = Application.OpenForms.Cast<Form>().Last(c => c.GetType().Name == "hyCube");
             Assert.Equal("Normal: N_2*N_2", window.Text);
-            string cube = ((TabControl)window.Controls[0]).TabPages[0].Controls[0].Text.Replace("\r", "");
-            window.Close();
+            Control display = ((TabControl)window.Controls[0]).TabPages[0].Controls[0];
+            string cube = display.Text.Replace("\r", "");
             Click(f, "modesToolStripMenuGetvalues");
             Assert.Equal(cube, Console(f));
-            // Durer's square, numbered from 0, read back into the cube.
+            // Durer's square, numbered from 0, read back into the cube; its window shows it too.
             string durer = "15 02 01 12 \n04 09 10 07 \n08 05 06 11 \n03 14 13 00 \n";
             Find(f, "Console").Text = durer;
             Click(f, "modesToolStripMenuPutvalues");
             Assert.StartsWith(durer + "analitic numberrange ok\tOK\tOK\tnot-pan-2-agonal", Console(f));
+            Assert.Equal(Console(f), display.Text.Replace("\r", ""));
+            window.Close();
             Click(f, "modesToolStripMenuDisplayConnectivities");
             Assert.StartsWith("analitic numberrange ok\nOK\tOK\tnot-pan-2-agonal", Console(f));
             Click(f, "modesToolStripMenuListStructureData");
@@ -98,6 +101,17 @@ public class FenteroToolTests
             Click(f, "modesToolStripMenuSquareStructureData");
             Assert.Equal("NORM\n1-pan horz\n1-pan vert", Console(f));
         }
+    }
+
+    [Fact]
+    public void TheModesWithoutACubeSayHowToMakeOne()
+    {
+        using (var f = Start())
+            foreach (string mode in new[] { "Getvalues", "Putvalues", "DisplayConnectivities", "ListStructureData", "SquareStructureData" })
+            {
+                Click(f, "modesToolStripMenu" + mode);
+                Assert.Equal("There is no cube yet: Tools > Hypercube makes one.", Console(f));
+            }
     }
 
     [Fact]
@@ -120,7 +134,7 @@ public class FenteroToolTests
     }
 
     [Fact]
-    public void TheDialogsOfLatinTraversalAndStructureToolsWriteTheirMatrixToTheConsole()
+    public void TheDialogsOfLatinTraversalAndStructureToolsWriteOnlyAFullMatrixToTheConsole()
     {
         using (var f = Start())
         {
@@ -130,6 +144,9 @@ public class FenteroToolTests
                 new[] { "toolsToolStripMenuStructureTools", "1 2\n3 4\n5 6\n7 8\n" } })
             {
                 Click(f, doc[0]);
+                string description = Console(f);
+                Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { Fill(d, 1); Press(d, "OK"); });
+                Assert.Equal(description, Console(f));
                 Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { Fill(d); Press(d, "OK"); });
                 Assert.Equal(doc[1], Console(f));
             }
@@ -225,15 +242,45 @@ public class FenteroToolTests
     }
 
     [Fact]
-    public void DevelopShowsTheUserToolControlFileAndItsSource()
+    public void DevelopShowsTheUserToolControlFileAndItsSourceWithColoursAndCompletion()
     {
         using (var f = Start())
         {
-            Click(f, "modesToolStripMenuDevelop");
+            // Its references load without an error box.
+            Assert.Empty(Run(() => Click(f, "modesToolStripMenuDevelop")));
             var editor = (IntellisenseTextBox)Find(f, "matrixPanel").Controls[0];
+            IntellisenseEditor code = editor.sourceRTB;
             Assert.Contains("<EventDefinition name=\"User message\" event=\"ShowMessage\"/>", editor.sourceXmlRTB.Text);
-            Assert.Contains("public void ShowMessage()", editor.sourceRTB.Text);
+            Assert.Contains("public void ShowMessage()", code.Text);
+            foreach (string keyword in new[] { "class", "void" })
+            {
+                code.Select(code.Text.IndexOf(keyword), keyword.Length);
+                Assert.Equal(Color.Blue.ToArgb(), code.SelectionColor.ToArgb());
+            }
+            // "MessageBox." on a new line lists MessageBox's methods, "S" filters them; then "Application.R".
+            ListBox list = All<ListBox>(code).Single();
+            string[] shown = Type(code, "MessageBox", 'S');
+            Assert.Contains("Show(System.String)", shown);
+            Assert.All(shown, i => Assert.StartsWith("Show(", i));
+            Assert.Contains("Run(System.Windows.Forms.Form)", Type(code, "Application", 'R'));
         }
+    }
+
+    /// <summary>Types word, '.' and c on a new line of the editor; the completion list's items.</summary>
+    static string[] Type(IntellisenseEditor code, string word, char c)
+    {
+        MethodInfo key = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+        MethodInfo press = typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance);
+        code.AppendText("\n\t" + word);
+        code.Select(code.TextLength, 0);
+        key.Invoke(code, new object[] { new KeyEventArgs(Keys.OemPeriod) });
+        press.Invoke(code, new object[] { new KeyPressEventArgs('.') });
+        code.AppendText(".");
+        code.Select(code.TextLength, 0);
+        key.Invoke(code, new object[] { new KeyEventArgs((Keys)char.ToUpper(c)) });
+        press.Invoke(code, new object[] { new KeyPressEventArgs(c) });
+        ListBox list = All<ListBox>(code).Single();
+        return list.Visible ? list.Items.Cast<string>().ToArray() : new string[0];
     }
 
     [Fact]

@@ -214,13 +214,14 @@ namespace Fentero.Compilations{
 				string dire = Directory.GetCurrentDirectory();
 				source = Path.Combine(dire,source);
 				// Output goes to a sibling folder found by replacing "Sources" in the working
-				// directory with "Executables" or "Assemblies"; with no "Sources" in the path it
-				// stays beside the source.
+				// directory with "Executables" or "Assemblies", made when missing; with no
+				// "Sources" in the path it stays beside the source.
 				if(exe.IndexOf(".exe")>0){
 					exe=Path.Combine(dire.Replace(@"Sources",@"Executables"),exe);
 				}else{
 					exe = Path.Combine(dire.Replace(@"Sources",@"Assemblies"),exe);
 				}
+				Directory.CreateDirectory(Path.GetDirectoryName(exe));
 				if(!File.Exists(source))MessageBox.Show(source+" does not exist");
 				else if(CompileExecutable(source,exe,refrs))
 				{

@@ -68,8 +68,7 @@ namespace Fentero.Dialogs
 		/// <summary>
 		/// Reads dim and order back from the text boxes and fills a (dim+1) by dim matrix from pan2
 		/// column by column, since pan2 holds dim boxes per column. With dim 2 that is 3 rows of 2,
-		/// read from boxes 0..5. The return value reflects only the two header fields, not the grid
-		/// cells.
+		/// read from boxes 0..5. False when a box holds no number.
 		/// </summary>
 		public bool GetMatrix(out int dim, out int order ,out int[][] matrix)
 		{
@@ -83,10 +82,10 @@ namespace Fentero.Dialogs
 					matrix[i]=new int[dim];
 					for(int j=0;j<dim;j++)
 					{
-						flag|=int.TryParse(pan2.Controls[i*dim+j].Text,out matrix[i][j]);
+						flag&=int.TryParse(pan2.Controls[i*dim+j].Text,out matrix[i][j]);
 					}
 				}
-				return true;
+				return flag;
 			}
 			// Out parameters must be assigned on every path, so a parse failure yields zeros and a
 			// null matrix.

@@ -65,7 +65,7 @@ namespace Fentero.Dialogs
 		}
 		/// <summary>
 		/// Transposes the grid: pan2 column j holds dim boxes, so box j*dim+i goes to matrix[i][j].
-		/// With dim 2, matrix[1][2] comes from box 5. Only dim and order decide the return value.
+		/// With dim 2, matrix[1][2] comes from box 5. False when a box holds no number.
 		/// </summary>
 		public bool GetMatrix(out int dim, out int order ,out int[][] matrix)
 		{
@@ -79,10 +79,10 @@ namespace Fentero.Dialogs
 					matrix[i]=new int[dim+1];
 					for(int j=0;j<=dim;j++)
 					{
-						flag|=int.TryParse(pan2.Controls[j*dim+i].Text,out matrix[i][j]);
+						flag&=int.TryParse(pan2.Controls[j*dim+i].Text,out matrix[i][j]);
 					}
 				}
-				return true;
+				return flag;
 			}
 			dim=order=0;
 			matrix=null;

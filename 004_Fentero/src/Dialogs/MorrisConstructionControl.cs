@@ -65,7 +65,7 @@ namespace Fentero.Dialogs
 		}
 		/// <summary>
 		/// Reads the grid the order handler builds: order columns of two boxes, column i from
-		/// boxes i*2 and i*2+1.
+		/// boxes i*2 and i*2+1. False when a box holds no number.
 		/// </summary>
 		public bool GetMatrix(out int dim, out int order ,out int[][] matrix)
 		{
@@ -79,10 +79,10 @@ namespace Fentero.Dialogs
 					matrix[i]=new int[2];
 					for(int j=0;j<2;j++)
 					{
-						flag|=int.TryParse(pan2.Controls[i*2+j].Text,out matrix[i][j]);
+						flag&=int.TryParse(pan2.Controls[i*2+j].Text,out matrix[i][j]);
 					}
 				}
-				return true;
+				return flag;
 			}
 			dim=order=0;
 			matrix=null;

@@ -87,10 +87,14 @@ namespace Fentero.FileDescriptions
 		}
 		/// <summary>
 		/// Portrait is tall, landscape wide; the current document's console goes into its panel.
+		/// The form docks both panels of splitContainer3, so they are laid out again at its splitter
+		/// distance: the quickzoom view in Panel1, the console in Panel2.
 		/// </summary>
 		public static void Resize(Form form)
 		{
 			form.ClientSize=Landscape?new Size(1000,600):new Size(700,800);
+			SplitContainer container=(SplitContainer)ConsolePanel(form).Parent;
+			container.Panel1.Dock=container.Panel2.Dock=DockStyle.None;
 			ConsolePanel(form).Controls.Add(hyperManager.Current.Console.Box);
 		}
 		public static void Remove(Form form)

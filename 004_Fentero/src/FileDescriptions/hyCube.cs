@@ -26,5 +26,12 @@ namespace Fentero.FileDescriptions
 			Controls.Add(cube._tabControl(caption,false));
 			Show();
 		}
+		/// <summary>
+		/// Shows the cube as it now is on the "display" page.
+		/// </summary>
+		internal void Display(Hypercube<Numeric<int>,int> cube)
+		{
+			((TabControl)Controls[0]).TabPages[0].Controls[0].Text=cube.ToString();
+		}
 	}
 }

@@ -41,6 +41,7 @@ namespace Fentero.FileDescriptions
 		internal static hyperManager Current;
 		public HyperConsole Console;
 		internal Hypercube<Numeric<int>,int> cube;		// the last cube Tools > Hypercube made
+		hyCube window;									// the cube window CreateHypercube opened
 		protected Control matrix;						// the form's matrixPanel
 		IntellisenseTextBox editor;						// the Develop editor, saved before a restart
 		string mode;
@@ -161,14 +162,32 @@ namespace Fentero.FileDescriptions
 		}
 		public void ShowGetValue()
 		{
-			Show("GetValue",cube.ToString());
+			if(!NoCube("GetValue"))
+			{
+				Show("GetValue",cube.ToString());
+			}
+		}
+		/// <summary>
+		/// With no cube yet, the console says so and tells how to make one.
+		/// </summary>
+		bool NoCube(string md)
+		{
+			if(cube==null)
+			{
+				Show(md,"There is no cube yet: Tools > Hypercube makes one.");
+			}
+			return cube==null;
 		}
 		/// <summary>
 		/// Reads the rows of the console, laid out as Get values shows them (a cube's layers side
-		/// by side), back into the cube and shows it again.
+		/// by side), back into the cube and shows it again, in the console and in its cube window.
 		/// </summary>
 		public void ShowPutValue()
 		{
+			if(NoCube("PutValue"))
+			{
+				return;
+			}
 			string[] rows=Console.Box.Lines;
 			int[] pos=new int[cube.Dim];
 			for(pos[1]=0;pos[1]<cube.Order;pos[1]++)
@@ -184,10 +203,18 @@ namespace Fentero.FileDescriptions
 					cube.Posit(pos,int.Parse(nrs[n]));
 				}
 			}
+			if(window!=null && !window.IsDisposed)
+			{
+				window.Display(cube);
+			}
 			ShowGetValue();
 		}
 		public void ShowPutValue(string data)
 		{
+			if(NoCube(data))
+			{
+				return;
+			}
 			switch(data)
 			{
 				case "DisplayConnectivities":
@@ -210,7 +237,6 @@ namespace Fentero.FileDescriptions
 			Console.Box.Invoke(new MethodInvoker(delegate
 			{
 				string cwd=Directory.GetCurrentDirectory();
-				Directory.CreateDirectory(Path.Combine(SetupMgr.Folder,"Assemblies"));
 				if(editor!=null)
 				{
 					editor.SaveFile();
@@ -239,7 +265,7 @@ namespace Fentero.FileDescriptions
 			{
 				string[] named=instruction.Split(new char[]{':'},2);
 				cube=new Hypercube<Numeric<int>,int>(dim,order,named[0],named[1]);
-				new hyCube(cube,instruction);
+				window=new hyCube(cube,instruction);
 			}
 		}
 		/// <summary>
