@@ -93,9 +93,10 @@ namespace Fentero.FileDescriptions
 		public static void Resize(Form form)
 		{
 			form.ClientSize=Landscape?new Size(1000,600):new Size(700,800);
-			SplitContainer container=(SplitContainer)ConsolePanel(form).Parent;
+			SplitterPanel console=ConsolePanel(form);
+			SplitContainer container=(SplitContainer)console.Parent;
 			container.Panel1.Dock=container.Panel2.Dock=DockStyle.None;
-			ConsolePanel(form).Controls.Add(hyperManager.Current.Console.Box);
+			console.Controls.Add(hyperManager.Current.Console.Box);
 		}
 		public static void Remove(Form form)
 		{
