@@ -55,7 +55,7 @@ namespace TelroTro
                     wrt.WriteAttributeString("ss:StyleID", "Title");
                     // When the file is opened, the formula's result replaces the Data text, so the
                     // title can pick up kopaft.
-                    wrt.WriteAttributeString("ss:Formula", "CONCATENATE(\"" + kop[0] + "\",\"" + kopaft + "\")");
+                    wrt.WriteAttributeString("ss:Formula", "=CONCATENATE(\"" + kop[0] + "\",\"" + kopaft + "\")");
                     {
                         wrt.WriteStartElement("Data");
                         {
@@ -80,16 +80,16 @@ namespace TelroTro
                         {
                             if (String.IsNullOrEmpty(kopaft))
                             {
-                                wrt.WriteAttributeString("ss:Formula", "CONCATENATE(\"( \"," + kop[kopidx + c2] + "\")");
+                                wrt.WriteAttributeString("ss:Formula", "=CONCATENATE(\"( \"," + kop[kopidx + c2] + "\")");
                             }
                             else
                             {
-                                wrt.WriteAttributeString("ss:Formula", "CONCATENATE(\"( \"," + kop[kopidx + c2] + "\",\"" + kopaft + "\")");
+                                wrt.WriteAttributeString("ss:Formula", "=CONCATENATE(\"( \"," + kop[kopidx + c2] + "\",\"" + kopaft + "\")");
                             }
                         }
                         else if (!String.IsNullOrEmpty(kopaft))
                         {
-                            wrt.WriteAttributeString("ss:Formula", "CONCATENATE(\"" + kop[0] + "\",\"" + kopaft + "\")");
+                            wrt.WriteAttributeString("ss:Formula", "=CONCATENATE(\"" + kop[0] + "\",\"" + kopaft + "\")");
                         }
                         {
                             wrt.WriteStartElement("Data");

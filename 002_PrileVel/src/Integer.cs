@@ -1577,11 +1577,27 @@ namespace PrileVel
         public static explicit operator double(Integer y)
         {
             int s = 0;
-            if (y.ints.Length > 1)
+            if (y.ints.Length > 2)
             {
-                // The value is shifted right so that its top two words remain as a ulong, of which
-                // the double keeps the top 53 bits, and the power of two is put back with Math.Pow.
-                s = 32 * (y.ints.Length - 2);
+                // The value is shifted right so that 57 to 64 significant bits remain as a ulong:
+                // a top word with fewer bits is shifted less. The power of two is put back with Math.Pow.
+                s = 32 * (y.ints.Length - 3);
+                if ((y.ints[y.ints.Length - 1] & 0xff000000) != 0)
+                {
+                    s += 32;
+                }
+                else if ((y.ints[y.ints.Length - 1] & 0xff0000) != 0)
+                {
+                    s += 24;
+                }
+                else if ((y.ints[y.ints.Length - 1] & 0xff00) != 0)
+                {
+                    s += 16;
+                }
+                else if ((y.ints[y.ints.Length - 1] & 0xff) != 0)
+                {
+                    s += 8;
+                }
             }
             double x = (ulong)(y >> s);
             x *= Math.Pow(2, s);

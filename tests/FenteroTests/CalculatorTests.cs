@@ -49,6 +49,7 @@ public class CalculatorTests
     {
         Assert.Equal("692825827816.0", Calc("692825827816", "", "Calculate", "1"));
         Assert.Equal("2.7182818285", Calc("1", "", "Exp", "10"));
+        Assert.StartsWith("172327089798139", Calc("861635448990692816147081919591", "2", "*", "3"));
     }
 
     [Fact]

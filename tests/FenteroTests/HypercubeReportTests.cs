@@ -86,6 +86,7 @@ public class HypercubeReportTests
         Assert.Equal("2 7 6 9 5 1 4 3 8", string.Join(" ", sheet.Descendants(ss + "Cell")
             .Where(c => (string)c.Attribute(ss + "StyleID") == "NumberCel").Select(c => c.Value)));
         Assert.NotNull(sheet.Parent.Element(ss + "Styles"));
+        Assert.All(sheet.Descendants(ss + "Cell").Attributes(ss + "Formula"), f => Assert.StartsWith("=", f.Value));
     }
 
     [Fact]
