@@ -179,8 +179,8 @@ namespace TelroTro
                         for (c = 0; c < order; ++c)
                         {
                             // Row offset (order + c + 2) % order + 2 puts column c of the diagonal
-                            // in data row (c + 1) mod order. This is the broken diagonal that
-                            // starts one row below the main one.
+                            // in data row (c + 2) mod order. This is the broken diagonal that
+                            // starts two rows below the main one.
                             form += "POWER(R[" + ((order + c + 2) % order + 2).ToString() + "]C[" + (c + 3).ToString() + "],3)" + (c < order - 1 ? "," : ")");
                         }
                         wrt.WriteAttributeString("ss:Formula", form);
@@ -259,9 +259,9 @@ namespace TelroTro
                         string form = "=SUM(";
                         for (c = 0; c < order; ++c)
                         {
-                            // This repeats the cube formula of the row above, one row lower. The
-                            // relative offsets therefore read the next broken diagonal down.
-                            form += "POWER(R[" + ((order + c + 2) % order + 2).ToString() + "]C[" + (c + 3).ToString() + "],3)" + (c < order - 1 ? "," : ")");
+                            // Row offset (order + c + 1) % order + 1 puts column c in data row
+                            // (c + 1) mod order: the broken diagonal one row below the main one.
+                            form += "POWER(R[" + ((order + c + 1) % order + 1).ToString() + "]C[" + (c + 3).ToString() + "],3)" + (c < order - 1 ? "," : ")");
                         }
                         wrt.WriteAttributeString("ss:Formula", form);
                         wrt.WriteStartElement("Data");

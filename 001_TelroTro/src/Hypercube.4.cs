@@ -273,7 +273,7 @@ namespace TelroTro {
                             if (row == 0 && colsquare == 0) {
                                 // Set the formula only in the upperleft cell of the square.
                                 wrt.WriteAttributeString("ss:ArrayRange", "RC:R[" + (order - 1).ToString() + "]C[" + (order - 1).ToString() + "]");
-                                string fra = "";
+                                string fra = "=";
                                 for (int sqn = 0; sqn < order; sqn++) {
                                     // Each source square sits (order+1+2*power) rows above the
                                     // previous one. For order 3, power 1 and dist 0, square sqn=0
@@ -819,7 +819,7 @@ namespace TelroTro {
                                 ps.Add(str);
                             }
                             // but start with a double axial change.
-                            ps[0] = "DE";
+                            ps.Insert(0, "DE");
                         }
                         else if ((ctr = prod.IndexOf("}", chr + 1)) > chr) {
                             if (ctr + 1 < prod.Length && prod[ctr + 1] == '+') { //there might be a comma in between...

@@ -360,7 +360,7 @@ namespace TelroTro {
 
         HypercubeNumber<T, U> Posit(Hypercube<T, U> hyp, int[] pos, int ps) {
             if(hyp.Dim == 1)
-                return hyp.Sb[pos[ps]];
+                return pos[ps] < hyp.Sb.Count ? hyp.Sb[pos[ps]] : new HypercubeNumber<T, U>(0);
             if(pos[ps] < hyp.Sub.Count)
                 return Posit(hyp.Sub[pos[ps]], pos, ps - 1);
             return new HypercubeNumber<T, U>(0);
@@ -422,8 +422,8 @@ namespace TelroTro {
         }
 
         /// <summary>
-        /// Sums the two halves of a line separately into fsums and usums, each wrapping modulo
-        /// Order/2. For an odd Order the middle cell is left out.
+        /// Sums the two halves of a line separately into fsums and usums, wrapping modulo Order.
+        /// For an odd Order the last cell is left out.
         /// </summary>
         bool Sums(int Order, int[] ps, int[] vec, ref Integer[] fsums, ref Integer[] usums) {
             HypercubeNumber<T, U> num, pow;
@@ -443,7 +443,7 @@ namespace TelroTro {
                         pow *= num;
                     }
                     for(int d = 0; d < Dim; d++)
-                        pos[d] = (pos[d] + vec[d] + half) % half;
+                        pos[d] = (pos[d] + vec[d] + Order) % Order;
                 }
             return true;
         }
@@ -708,9 +708,9 @@ namespace TelroTro {
                     XAttribute name = elm.Attribute("name");
                     if(name != null) {
                         List<string> items = new List<string>();
-                        foreach(XElement item in elm.Elements())
+                        foreach(XNode item in elm.Nodes())
                             if(item.NodeType == XmlNodeType.Text)
-                                items.Add(item.Value);
+                                items.Add(((XText)item).Value);
                         lst.Add(items);
                     }
                 }

@@ -22,7 +22,7 @@ namespace TelroTro
         public  HypercubeNumber(T k) { n = k; }
         public  HypercubeNumber(string digs,int rdx) { int total=0;
                                                        for (int i=0;i<digs.Length;i++) 
-                                                         { total = (total * rdx)+((int) digs[i])-0x30; }
+                                                         { total = (total * rdx)+"0123456789abcdefghijklmnopqrstuvwxyz".IndexOf(char.ToLowerInvariant(digs[i])); }
                                                         n = (T)new Numeric<U>(total);
             }
 
@@ -53,7 +53,7 @@ namespace TelroTro
             else
             {
                 for(int i=0;i<digits;i++)
-                { result = (sub % basis).ToString() + (result != "" ? "." : "") + result;
+                { result = (sub % basis).n.ToString() + (result != "" ? "." : "") + result;
                    sub =   sub / basis; }
             }
 

@@ -418,7 +418,7 @@ namespace TelroTro
                 {
                     str = sr.ReadLine();
                     // The prefix up to and including the first "44" in the first line of the first
-                    // file is the key; lines in the other file that share this prefix are copied
+                    // file is the key; lines in every file that share this prefix are copied
                     // without it.
                     str0 = str.Substring(0, str.IndexOf("44") + 2).Trim();
                     string str1 = str.Substring(str.IndexOf("44") + 2).Trim();
@@ -426,7 +426,7 @@ namespace TelroTro
                 wr.WriteLine(str0);
                 foreach(string s in files)
                 {
-                    System.IO.StreamReader sr = new System.IO.StreamReader(files[files.Length - 2]);
+                    System.IO.StreamReader sr = new System.IO.StreamReader(s);
                     try
                     {
                         while((str = sr.ReadLine()) != null)
@@ -634,7 +634,7 @@ namespace TelroTro
                     else if(count == 4)
                     {
                         // A full line only has to sum to exactly 126.
-                        success = total == 126;
+                        success &= total == 126;
                     }
                 }
             // Occupancy is copied back to the caller only when every line succeeded.

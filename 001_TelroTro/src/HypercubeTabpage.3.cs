@@ -80,7 +80,8 @@ namespace TelroTro
                     tempcube[coord[0]][coord[1]][coord[2]] = i;
                     temp[nx[i]] = true;
                 }
-                CheckCube(temp, ref tempcube);
+                if (!CheckCube(temp, ref tempcube))
+                    continue;
 
                 fentero.Add(new Hypercube<Numeric<int>, int>(tempcube));
                 // The label is the two-digit position of the cube in fentero.
@@ -156,8 +157,10 @@ namespace TelroTro
                 }
 
                 // Reaching the last neighbour of this cell while still restarting ends the
-                // fast-forward. Returning false makes the caller continue its own loop.
-                if (restart && data[idx].Count > 1 && i == data[idx][data[idx].Count - 1])
+                // fast-forward, unless it is the saved path's cell, which is followed as any other.
+                // Returning false makes the caller continue its own loop.
+                if (restart && data[idx].Count > 1 && i == data[idx][data[idx].Count - 1]
+                    && (vals == null || nxt.Count >= vals.Length || i != int.Parse(vals[nxt.Count])))
                 {
                     restart = false;
                     return false;
@@ -615,6 +618,8 @@ namespace TelroTro
                             colecs[i].RemoveAt(0);
                         if (colecs[i] != null)
                             colecs[i].RemoveAt(0);
+                        else
+                            break;
                     }
                     if (cutn && colecs[i].Count > ch[i])
                     {
@@ -663,7 +668,8 @@ namespace TelroTro
                         }
                     }
                 }
-                if (tours.Count > 0)
+                // The last batch, of fewer than 100, is added once, after the last vector.
+                if (tours.Count > 0 && vec == vecs[vecs.Count - 1])
                 {
                     colecs[i].Add(tours);
                 }

@@ -576,6 +576,8 @@ namespace TelroTro
                                 pt3 = new pairtrack(cube, cube[0][0][3], 3, 63, -3);
                             }
                     }
+                    if (nxt)
+                        break;
                     cube[0][0][3] = cubinit;
                     pt3.ToCube(cube);
                     fentero.Add(new Hypercube<Numeric<int>, int>(cube));

@@ -254,6 +254,7 @@ namespace TelroTro
 			   // test it passes.
 			   for (i = 0; i < 8; i++)
 				  {
+				  if (i > 0) writ.WriteLine("</table>");
 				  htmlTableHeading(writ, i);
 				  for (k = 0; k < Sqrs.Count; k++)
 					 if (found.IndexOf(k) < 0 && GroupTest(i, Sqrs[k], out grp, out grpdsc))

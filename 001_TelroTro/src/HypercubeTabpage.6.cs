@@ -432,7 +432,7 @@ namespace TelroTro
                     {
                         // Adjacent values can only fit if pmx is a neighbour of pmn. Only the last
                         // match is kept.
-                        pr = new pairtrack(cube, mn, mx, pmx, pmx, -1);
+                        pr = new pairtrack(cube, mn, mx, pmn, pmx, -1);
                     }
                 }
 
@@ -552,7 +552,8 @@ namespace TelroTro
 
             /// <summary>
             /// One-ended set: each unset cell in u is tested with nou and kept if it passes. noup
-            /// is the next value out from it, one step up or down by direction.
+            /// (for a down set nodn too) is the next value out from it, one step up or down by
+            /// direction.
             /// </summary>
             public PathPair(int[][][] cube, Collection<int> u, int nou, bool up)
             {
@@ -588,8 +589,8 @@ namespace TelroTro
                 else
                 {
                     // A down set stores its cell in d with u as -1, so the fill routines write
-                    // only the lower side.
-                    noup = nou - 1;
+                    // only the lower side, nodn, one below nou.
+                    noup = nodn = nou - 1;
                     pp = new Collection<pair>();
 
                     // prime the pairs

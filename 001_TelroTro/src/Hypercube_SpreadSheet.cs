@@ -84,7 +84,7 @@ namespace TelroTro
 		{
 			writeWorkSheetTable(wrt, WorksheetName);
 			rdr.Read();
-			while (rdr.Name != "WorksheetOptions")
+			while (rdr.Name != "WorksheetOptions" && rdr.NodeType != XmlNodeType.EndElement)
 			{
 				rdr.Skip();
 			}
@@ -159,7 +159,7 @@ namespace TelroTro
 			///position of the grid) 
 			string formula_gridloc = "R2C" + (offsetp[hccounter] + 2).ToString();
 			string formula_parloc = "R2C" + (offsetp[hccounter] + 3).ToString();
-			string gridformula = "OFFSET(" + yoffset + "," + addrdefname + "+(" +
+			string gridformula = "=OFFSET(" + yoffset + "," + addrdefname + "+(" +
 			                     formula_parloc + "+replc)*" + (Order + 3).ToString() +
 			                     "+2," + formula_gridloc + "+1,8,8)";
 			string defname = "octant";

@@ -172,10 +172,13 @@ public class FenteroToolTests
         using (var f = Start())
         {
             Click(f, "toolsToolStripMenuMagictools");
-            Run(() => Click(f, "toolsToolStripMenuHypercube"), d => Press(d, "OK"));
+            Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { All<TextBox>(d).Last().Text = "3"; Press(d, "OK"); });
             string sheets = Path.Combine(TestHome.FenteRo, "SpreadSheets");
             Assert.Equal(sheets + "|TestSpreadSheet.xml", TestHome.WaitRecorded());
-            Assert.Contains("<Worksheet ss:Name=\"SheetName\">", File.ReadAllText(Path.Combine(sheets, "TestSpreadSheet.xml")));
+            string xml = File.ReadAllText(Path.Combine(sheets, "TestSpreadSheet.xml"));
+            Assert.Contains("<Worksheet ss:Name=\"SheetName\">", xml);
+            // Power 3: the heading row sums the cubes of the broken diagonal one row below the main one.
+            Assert.Contains("=SUM(POWER(R[2]C[3],3),POWER(R[3]C[4],3),POWER(R[1]C[5],3))", xml);
         }
     }
 

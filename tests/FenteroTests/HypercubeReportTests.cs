@@ -3,6 +3,8 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Xunit;
@@ -87,6 +89,12 @@ public class HypercubeReportTests
             .Where(c => (string)c.Attribute(ss + "StyleID") == "NumberCel").Select(c => c.Value)));
         Assert.NotNull(sheet.Parent.Element(ss + "Styles"));
         Assert.All(sheet.Descendants(ss + "Cell").Attributes(ss + "Formula"), f => Assert.StartsWith("=", f.Value));
+        // A template without WorksheetOptions is copied all the same.
+        string template = Path.Combine(TestHome.FenteRo, "SpreadSheets", "EmptySpreadSheet.xml"), shipped = File.ReadAllText(template);
+        File.WriteAllText(template, Regex.Replace(shipped, "<WorksheetOptions.*</WorksheetOptions>", "", RegexOptions.Singleline));
+        try { Assert.True(Task.Run(() => LoShu().ExcelSpreadsheet("Lo Shu", false)).Wait(20000)); }
+        finally { File.WriteAllText(template, shipped); }
+        TestHome.WaitRecorded();
     }
 
     [Fact]
@@ -98,6 +106,11 @@ public class HypercubeReportTests
         string xml = File.ReadAllText(Path.Combine(TestHome.FenteRo, "SpreadSheets", "TestSpreadSheet.xml"));
         Assert.Contains("ss:Name=\"Octants\"", xml);
         Assert.Contains("OFFSET(SheetName!R6C2,R2C3+(R2C5+0)*19+2,R2C4+1,8,8)", xml);
+        new H(3, 16, "N_16").ExcelSpreadsheet("N_16", false);
+        TestHome.WaitRecorded();
+        xml = File.ReadAllText(Path.Combine(TestHome.FenteRo, "SpreadSheets", "TestSpreadSheet.xml"));
+        Assert.Contains("pilar sums", xml);
+        Assert.DoesNotMatch("ss:Formula=\"[^=]", xml);
     }
 
     [Fact]

@@ -133,5 +133,7 @@ public class HypercubeTabpageTests : IDisposable
         Assert.Equal(Enumerable.Range(1, 880), placed.OrderBy(i => i));
         // the first square of the catalogue heads the first group, in its standard position
         Assert.Contains("001<br/>00\t01\t14\t15<br/>11\t13\t02\t04<br/>12\t06\t09\t03<br/>07\t10\t05\t08<br/>", html);
+        // each group's table is closed
+        Assert.Equal(8, Regex.Matches(html, "</table>").Count);
     }
 }

@@ -37,6 +37,8 @@ public class HypercubeTests
         Assert.Equal("1 8 3/6 4 2/5 0 7", Text(Read("SQUARE : Lo Shu transposed")));
         Assert.Equal("2 9 4/7 5 3/6 1 8", Text(Read("SQUARE : Lo Shu^[1,0]")));
         Assert.True(Read("CUBE : Unknown").Dim < 2);
+        File.WriteAllText(Path.Combine(TestHome.Documents, "hex.xml"), "<FENTERO><SQUARE name=\"Hex\" order=\"2\" radix=\"16\"><row>a B</row><row>c 1f</row></SQUARE></FENTERO>");
+        Assert.Equal("10 11/12 31", Text(new H(TestHome.Documents, "hex.xml", "SQUARE : Hex")));
     }
 
     [Fact]
