@@ -468,11 +468,11 @@ namespace PrileVel
             Integer z = new Integer(0, x.ints.Length);
             for (int i = 0; i < y.ints.Length; i++)
             {
-                if (x.ints[i] < y.ints[i])
+                if (x.ints[i] < (ulong)y.ints[i] + h)
                 {
-                    // Borrow: 2^32 is added before subtracting, so the word does not wrap. For x =
-                    // 0, y = 1 and no borrow in, this gives 0xFFFFFFFF and a borrow of 1 for the
-                    // next word.
+                    // Borrow, also for equal words with a borrow in: 2^32 is added before
+                    // subtracting, so the word does not wrap. For x = 0, y = 1 and no borrow in,
+                    // this gives 0xFFFFFFFF and a borrow of 1 for the next word.
                     val = 0x100000000UL + x.ints[i] - y.ints[i] - h;
                     h = 1;
                 }
@@ -728,7 +728,7 @@ namespace PrileVel
         }
         public static Integer operator %(Integer x, uint y)
         {
-            if (x < (long)y)
+            if (+x < (long)y)
             {
                 return x;
             }
@@ -1319,13 +1319,13 @@ namespace PrileVel
         {
             string str = "";
             int n;
-            // Words are printed from index 0 upward, so for hexadecimal formats the least
-            // significant word comes first.
+            // Hexadecimal formats print the most significant word first, in the given format; each
+            // lower word takes its full eight digits.
             if (format[0] == 'X' && int.TryParse(format.Substring(1), out n))
             {
-                foreach (uint i in this.ints)
+                for (int i = ints.Length - 1; i >= 0; i--)
                 {
-                    str += i.ToString(format);
+                    str += ints[i].ToString(i == ints.Length - 1 ? format : "X8");
                 }
             }
             else
@@ -1748,7 +1748,7 @@ namespace PrileVel
         }
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            return obj is Integer && this == (Integer)obj;
         }
         public override int GetHashCode()
         {

@@ -634,8 +634,10 @@ namespace PrileVel
                 tb.LoadFile("PythagoreanTriplets.rtf", System.Windows.Forms.RichTextBoxStreamType.PlainText);
                 form.Controls.Add(tb);
 
-                // Blocks until the window is closed.
+                // Blocks until the window is closed; a form shown modally is not disposed on close, so
+                // it is disposed here.
                 form.ShowDialog();
+                form.Dispose();
             }
 
         }

@@ -91,7 +91,10 @@ namespace PrileVel {
 		}
 
 		public static Rational Log(Rational x) {
-			// Uses ln x = 2*(z + z^3/3 + z^5/5 + ...) with z = (x-1)/(x+1); for x = 3, z = 1/2.
+			// Uses ln x = 2*(z + z^3/3 + z^5/5 + ...) with z = (x-1)/(x+1); for x = 3, z = 1/2. For x
+			// at or below 0 the terms never get small, so such x is refused.
+			if (!(x>(Integer) 0))
+				throw new ArithmeticException("Log argument error");
 			Rational zi=(x-(Integer) 1)/(x+(Integer) 1);
 			Integer teller=new Integer(1);
 			Rational sum=new Rational(0); 
@@ -389,7 +392,7 @@ namespace PrileVel {
 		public static bool operator ==(Rational xx,Integer yy) { 
 			if (xx.negative!=yy<0 || xx.Npart!=0)
 				return false;
-			return xx.Ipart==yy;
+			return xx.Ipart==+yy;
 		}
 		
 		public static bool operator !=(Rational x,Integer y) {
@@ -492,11 +495,11 @@ namespace PrileVel {
 			}
 			if ( (index=str.IndexOf("++"))>0 || (index=str.IndexOf("--"))>0 || (index=str.IndexOf("!!"))>0) {
 				int begin=str.Substring(0,index).LastIndexOf(" ");
-				return calculate(str.Substring(0,index),str.Substring(index,2));
+				return calculate("",calculate(str.Substring(0,index),str.Substring(index,2)),str.Substring(index+2));
 			}
 			if ((index=str.IndexOf("!"))>0) {
 				int begin=str.Substring(0,index).LastIndexOf(" ");
-				return calculate(str.Substring(0,(begin<0)?0:begin),calculate(str.Substring((begin<0)?0:begin,index),str.Substring(index,1)),str.Substring(index+1));
+				return calculate(str.Substring(0,(begin<0)?0:begin),calculate(str.Substring(begin+1,index-begin-1),str.Substring(index,1)),str.Substring(index+1));
 			}
 			if ((index=str.IndexOf("AND"))>0 || (index=str.IndexOf("XOR"))>0) {
 				return calculate(str.Substring(0,index),str.Substring(index,3),str.Substring(index+3));
@@ -630,10 +633,11 @@ namespace PrileVel {
 				negative=true;
 				s=s.Substring(1).Trim();
 			}
-			// Decimal text such as "1.25" becomes 1 and 25/100, which fraction() reduces to 1/4.
-			if (s.IndexOf('.')>0) {
+			// Decimal text such as "1.25" becomes 1 and 25/100, which fraction() reduces to 1/4;
+			// ".5" has no whole part.
+			if (s.IndexOf('.')>=0) {
 				int index=s.IndexOf('.');
-				Ipart=new Integer(index<=0?s:s.Substring(0,index));
+				Ipart=new Integer(index<=0?"":s.Substring(0,index));
 				Npart=new Integer(s.Substring(index+1));
 				Dpart=Integer.Power(new Integer(10),new Integer(s.Length-index-1),new Integer(1));
 			}
@@ -670,6 +674,9 @@ namespace PrileVel {
 			negative=false;
 			Ipart=(Integer) 0; Npart=(Integer) 0; Dpart=(Integer) 1;
 
+			// The magnitude is stored, with the sign apart, as in every other constructor.
+			negative=val<0;
+			val=Math.Abs(val);
 			Ipart=(Integer) (long) Math.Floor(val);
 			Dpart=(Integer) (long) Math.Pow(10.0,digits);
 			// Truncates the fraction to the given number of decimals, e.g. 0.126 with 2 digits
@@ -714,7 +721,7 @@ namespace PrileVel {
 			for (int k=0; k<vec.Length; k++)
 				n[k]=vec[k]*d;
 			for (int k=0; k<vec.Length; k++)
-				rtn[k]=(Integer) (n[k].Ipart*n[k].Dpart+n[k].Npart);
+				rtn[k]=(Integer) (n[k].Ipart*n[k].Dpart+n[k].Npart)*(n[k].negative?-1:1);
 			denom=d;
 			return rtn;
 		}

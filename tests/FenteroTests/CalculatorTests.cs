@@ -73,6 +73,7 @@ public class CalculatorTests
         Assert.NotEqual("", Calc("1", "2", "+", "x"));
         Assert.NotEqual("", Calc("(1 + 2", "", "Calculate"));
         Assert.NotEqual("", Calc("4", "a", "MagicSum"));
+        Assert.Equal("Log argument error", Calc("0", "", "ln"));
     }
 
     [Fact]

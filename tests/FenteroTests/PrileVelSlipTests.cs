@@ -40,6 +40,8 @@ public class PrileVelSlipTests
         Assert.Equal("2", (I("-3") - I("-5")).ToString());
         Assert.Equal("-8", (I("-5") - I("3")).ToString());
         Assert.Equal("-1", (I("-7") % I("-3")).ToString());
+        Assert.Equal("-1", (I("-7") % 3u).ToString());
+        Assert.Equal("18,446,744,073,709,551,615", (I("18446744095184388096") - I("21474836481")).ToString());
     }
 
     [Fact]
@@ -49,6 +51,7 @@ public class PrileVelSlipTests
         Assert.Equal("-4", Integer.Calculate("(1 - 3) * 2").ToString());
         Assert.Equal("122", Integer.Calculate("2 + 5!").ToString());
         Assert.Equal("45", Integer.Calculate("3 * 5!!").ToString());
+        Assert.Equal("9", Rational.Calculate("2++ * 3").ToString());
     }
 
     [Fact]
@@ -64,6 +67,7 @@ public class PrileVelSlipTests
         Assert.False(R("-2 1/2") < (Integer)(-3));
         Assert.True(R("-2 1/2") > (Integer)(-3));
         Assert.False(R("2 1/2") < (Integer)2);
+        Assert.True(R("-2") == (Integer)(-2));
     }
 
     [Fact]

@@ -14,6 +14,8 @@ public class PrileVelTests
         Assert.Equal("8", (y / x).ToString());
         Assert.Equal("9", (y % x).ToString());
         Assert.Equal("7", Integer.Calculate("(2 + 5) * 3 / 3").ToString());
+        Assert.Equal("0000000100000002", (Integer.Exp(32) + 2).ToString("X8"));
+        Assert.True(x.Equals(new Integer(123456789)));
     }
 
     [Fact]
@@ -23,6 +25,10 @@ public class PrileVelTests
         Assert.Equal("3/4", a.ToString());
         Assert.Equal("1 3/4", b.ToString());
         Assert.Equal("1 1/4", c.ToString());
+        Assert.Equal("1/2", new Rational(".5").ToString());
+        Assert.Equal("-1 1/2", new Rational(-1.5, 2).ToString());
+        Integer d = 0;
+        Assert.Equal("-4", Rational.Vector(new[] { a, new Rational("-1/3") }, ref d)[1].ToString());
         Assert.Equal("2 1/2", (a + b).ToString());
         Assert.Equal("-1", (a - b).ToString());
         Assert.Equal("1 5/16", (a * b).ToString());
