@@ -41,6 +41,9 @@ public class CompilationTests
         File.WriteAllText(Path.Combine(dir, "Broken.cs"), "public class {");
         File.WriteAllText(Path.Combine(dir, "Broken.xml"), "<root><Compilation name=\"Broken.dll\"><SourceCode name=\"Broken.cs\"/></Compilation></root>");
         Assert.False(CompileControl(dir, "Broken.xml", "OK"));
+        // A compilation without a source is not built.
+        File.WriteAllText(Path.Combine(dir, "NoSource.xml"), "<root><Compilation name=\"NoSource.dll\"><EventDefinition name=\"C\" event=\"Warn\"/></Compilation></root>");
+        Assert.False(CompileControl(dir, "NoSource.xml"));
         string asm = dir.Replace("Sources", "Assemblies");
         Assert.Contains("event=\"ShowMessage\"", File.ReadAllText(Path.Combine(asm, "First.xml")));
         Assert.Contains("event=\"Warn\"", File.ReadAllText(Path.Combine(asm, "Second.xml")));

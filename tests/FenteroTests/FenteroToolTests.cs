@@ -80,6 +80,9 @@ public class FenteroToolTests
     {
         using (var f = Start())
         {
+            // An empty Dim box makes no cube, and no error.
+            Assert.Empty(Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { All<TextBox>(d).First().Text = ""; Press(d, "OK"); }));
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), c => c.GetType().Name == "hyCube");
             Run(() => Click(f, "toolsToolStripMenuHypercube"), d => Press(d, "OK"));
             Form window = Application.OpenForms.Cast<Form>().Last(c => c.GetType().Name == "hyCube");
             Assert.Equal("Normal: N_2*N_2", window.Text);
@@ -172,7 +175,10 @@ public class FenteroToolTests
         using (var f = Start())
         {
             Click(f, "toolsToolStripMenuMagictools");
-            Run(() => Click(f, "toolsToolStripMenuHypercube"), d => { All<TextBox>(d).Last().Text = "3"; Press(d, "OK"); });
+            // OK on a non-numeric order is refused, and the dialog stays for a number.
+            Func<Form, TextBox> order = d => d.Controls.OfType<TextBox>().ElementAt(1);
+            Assert.Equal(new[] { "dim, order or power wrong" }, Run(() => Click(f, "toolsToolStripMenuHypercube"),
+                d => { order(d).Text = "x"; Press(d, "OK"); }, d => { order(d).Text = "3"; All<TextBox>(d).Last().Text = "3"; Press(d, "OK"); }));
             string sheets = Path.Combine(TestHome.FenteRo, "SpreadSheets");
             Assert.Equal(sheets + "|TestSpreadSheet.xml", TestHome.WaitRecorded());
             string xml = File.ReadAllText(Path.Combine(sheets, "TestSpreadSheet.xml"));
@@ -306,7 +312,13 @@ public class FenteroToolTests
             Assert.Equal(new[] { "Compilation successfull" }, Run(() => { Click(f, "filesToolStripMenuRestartWithLibraries"); Pump(() => f.IsDisposed); }));
             Assert.Equal(bin + "|" + typeof(FenteroForm).Assembly.Location, TestHome.WaitRecorded());
             using (f = Start())
+            {
                 Assert.Equal(new[] { "Hello from the edited tool" }, Run(() => Click(f, "User message")));
+                // The handler that loads user.dll calls the method on a User as well.
+                File.Copy(Path.Combine(bin, "UserTool.dll"), Path.Combine(bin, "user.dll"), true);
+                MethodInfo added = typeof(FenteroForm).GetMethod("AddedToolMenuClick", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.Equal(new[] { "Hello from the edited tool" }, Run(() => added.Invoke(f, new object[] { new MenuItem { Name = "ShowMessage" }, EventArgs.Empty })));
+            }
         }
         finally
         {
@@ -314,6 +326,7 @@ public class FenteroToolTests
             Directory.SetCurrentDirectory(cwd);
             File.Delete(Path.Combine(bin, "UserTool.xml"));
             File.Delete(Path.Combine(bin, "UserTool.dll"));
+            File.Delete(Path.Combine(bin, "user.dll"));
         }
     }
 }

@@ -56,14 +56,14 @@ namespace Fentero.Compilations{
 				_Event = new UserEvent(nam,ev);
 			}
 			/// <summary>
-			/// Always returns true and hands out the live reference list rather than a copy.
+			/// False when no source was given; hands out the live reference list rather than a copy.
 			/// </summary>
 			public bool GetCompile(out string sourceFile,out string exeName,out List<string> refrs)
 			{
 				sourceFile=source;
 				exeName=name;
 				refrs=refs;
-				return true;
+				return source!=null;
 			}
 	
 		}

@@ -97,10 +97,14 @@ namespace Fentero.Dialogs{
 		}
 		public bool GetInstruction(out int dim,out int order,out string instruction)
 		{
-			// int.Parse throws on empty or non-numeric text; the statics are updated only if both
-			// parse, dimension first.
-			Dim = dim = int.Parse(DimControl.Text);
-			Order = order = int.Parse(OrderControl.Text);
+			// False on empty or non-numeric text; the statics are updated only if both parse.
+			if(!int.TryParse(DimControl.Text,out dim) | !int.TryParse(OrderControl.Text,out order))
+			{
+				instruction = null;
+				return false;
+			}
+			Dim = dim;
+			Order = order;
 			// Name and instruction are joined as "name: instruction", e.g. "Normal: N_2*N_2".
 			instruction = NamControl.Text+": "+ InstrControl.Text;
 			return true;

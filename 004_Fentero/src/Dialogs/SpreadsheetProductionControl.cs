@@ -83,16 +83,21 @@ namespace Fentero.Dialogs
 			Controls.Add(btn);
 		}
 		/// <summary>
-		/// int.Parse throws on non-numeric order or power text; nothing here catches it, so the
-		/// dialog does not close with OK.
+		/// On non-numeric dim, order or power text OK says so and the dialog stays open with the
+		/// fields unchanged.
 		/// </summary>
 		void but_Click(object sender,System.EventArgs e)
 		{
 			if(sender==AcceptButton)
 			{
-				Dim=int.Parse(dims.Text);
-				Order=int.Parse(order.Text);
-				Power=int.Parse(power.Text);
+				if(!int.TryParse(dims.Text,out int d) | !int.TryParse(order.Text,out int o) | !int.TryParse(power.Text,out int p))
+				{
+					MessageBox.Show("dim, order or power wrong");
+					return;
+				}
+				Dim=d;
+				Order=o;
+				Power=p;
 				production=ProdControl.Text.Trim();
 				DialogResult=System.Windows.Forms.DialogResult.OK;
 				return;

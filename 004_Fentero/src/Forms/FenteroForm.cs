@@ -53,8 +53,8 @@ namespace Fentero.Forms
 			}
 		}
 		/// <summary>
-		/// Loading from bytes leaves user.dll unlocked on disk. Note that the method is invoked
-		/// with this form as its target, not a User instance.
+		/// Loading from bytes leaves user.dll unlocked on disk. The method is invoked on a new
+		/// User instance.
 		/// </summary>
 		void AddedToolMenuClick(object sender,EventArgs e)
 		{
@@ -62,7 +62,7 @@ namespace Fentero.Forms
 				Assembly ass=Assembly.Load(File.ReadAllBytes("./user.dll"));
 				Type type=ass.GetType("User");
 				MethodInfo mi=type.GetMethod(itm.Name);
-				mi.Invoke(this,null);
+				mi.Invoke(Activator.CreateInstance(type),null);
 		}
 		
 		/// <summary>
@@ -257,8 +257,8 @@ namespace Fentero.Forms
 		}
 		/// <summary>
 		/// Every file-open entry replaces doc with a new document type. The old layout is removed
-		/// first, then the new console is attached and resized. Each failure is reported with the
-		/// menu name.
+		/// first, then the new console is attached and resized. Each failure puts the current
+		/// document's console back and is reported with the menu name.
 		/// </summary>
 		void ToolMenu_Click(object sender, EventArgs e)
 		{			
@@ -432,6 +432,7 @@ namespace Fentero.Forms
 					}
 					catch(Exception ex)
 					{
+						SetupMgr.Resize(this);
 						MessageBox.Show("Opening "+((ToolStripMenuItem)sender).Name+" "+ex.Message);
 					}
 					doc.Console.contentFocus();

@@ -41,7 +41,7 @@ namespace Fentero.Forms
 		/// <summary>
 		/// Scans the whole file; if several UserMenuItem elements occur, the last name and event
 		/// attributes win. An entry is only recorded when both attributes are found. The DLL path
-		/// is the XML path with ".xml" replaced by ".dll".
+		/// is the XML path with its extension changed to ".dll".
 		/// </summary>
 		public static bool UserMenuItem(string file ,out string mnu ,out string ev)
 		{
@@ -73,7 +73,7 @@ namespace Fentero.Forms
 				{
 					UserAssemblies = new List<UserAssembly>();
 				}
-				UserAssemblies.Add(new UserAssembly(mnu,file.Replace(".xml",".dll"),ev));
+				UserAssemblies.Add(new UserAssembly(mnu,System.IO.Path.ChangeExtension(file,".dll"),ev));
 			}
 			return(mnu!=null && ev!=null);
 		}
