@@ -285,7 +285,13 @@ namespace Intellisense
 
                 foreach (List<string> bod in blk.blk)
                 {
-                    if (bod[0].IndexOf("class") >= 0)
+                    // A block that opens no brace on its second line, such as a run of fields, is
+                    // kept as plain lines too.
+                    if (bod.Count < 2 || bod[1].IndexOf("{") < 0 || bod[1].IndexOf("}") >= 0)
+                    {
+                        objects.Add(new collapsObject(bod));
+                    }
+                    else if (bod[0].IndexOf("class") >= 0)
                     {
                         var lns = new List<string>();
                         // Index 0 is the header and index 1 the opening brace, and the last line
@@ -458,7 +464,7 @@ namespace Intellisense
         }
         class CSharpFile
         {
-            List<Namespace> namespaces;
+            List<Namespace> namespaces = new List<Namespace>();
             List<string> usings = new List<string>();
 
             public CSharpFile(List<string> lins)
@@ -499,8 +505,10 @@ namespace Intellisense
                             pre.Add(l);
                         }
                     }
-                    else if (l.IndexOf("using") >= 0)
+                    else if (l.Trim() != "")
                     {
+                        // Lines outside the outline, such as an enum after the class, are kept
+                        // with the using lines.
                         usings.Add(l);
                     }
                 }
@@ -542,7 +550,7 @@ namespace Intellisense
                 get
                 {
                     var ret = new List<string>();
-                    foreach (string s in usings)
+                    foreach (string s in usings.Where(u => u.IndexOf("using") >= 0))
                     {
                         // Substring(6) assumes the line starts with "using " exactly. Any text
                         // before the keyword shifts the result, and a line shorter than 6
@@ -624,7 +632,7 @@ namespace Intellisense
                     lines.Add(strng);
                 }
 
-                Init();
+                if (intellisenseListBox == null) { Init(); }
 
                 AssemblyNodes = nods;
                 intellisenseListBox.AssemblyNodes = AssemblyNodes;
@@ -694,11 +702,11 @@ namespace Intellisense
                 return ret;
             }
 
-            // The search descends only into a child whose dotted path occurs in ns. The first such
-            // child wins.
+            // The search descends only into a child whose dotted path is a whole part of ns. The
+            // first such child wins.
             if (ns.IndexOf(pr + nod.Text) >= 0)
             {
-                foreach (TreeNode nd in nod.Nodes) { if (ns.IndexOf(pr + nod.Text + "." + nd.Text) >= 0) { return treenode(nd, pr + nod.Text + ".", ns); } }
+                foreach (TreeNode nd in nod.Nodes) { if ((ns + ".").IndexOf(pr + nod.Text + "." + nd.Text + ".") >= 0) { return treenode(nd, pr + nod.Text + ".", ns); } }
             }
 
             return null;
@@ -715,7 +723,7 @@ namespace Intellisense
 
             if (ns.IndexOf(nod.Text) >= 0)
             {
-                foreach (TreeNode nd in nod.Nodes) { if (ns.IndexOf(nod.Text + "." + nd.Text) >= 0) { return treenode(nd, nod.Text + ".", ns); } }
+                foreach (TreeNode nd in nod.Nodes) { if ((ns + ".").IndexOf(nod.Text + "." + nd.Text + ".") >= 0) { return treenode(nd, nod.Text + ".", ns); } }
             }
 
             // If there is no path match at this node, every subtree is searched and the first
@@ -746,8 +754,8 @@ namespace Intellisense
         }
 
         /// <summary>
-        /// Every call adds another KeyDown, KeyPress and MouseDown handler and a new list box.
-        /// LoadFile calls this on each load, so repeated loads stack up handlers.
+        /// Adds the KeyDown, KeyPress and MouseDown handlers and the list box. LoadFile calls this
+        /// on the first load only, so repeated loads keep one of each.
         /// </summary>
         void Init()
         {

@@ -50,13 +50,13 @@ namespace Intellisense
 
         /// <summary>
         /// Builds a namespace/type tree for one module, where s is the module name with ".dll"
-        /// stripped. For s = "Foo" and type "Foo.Bar+Baz", the path is Bar / Baz.
+        /// or ".exe" stripped. For s = "Foo" and type "Foo.Bar+Baz", the path is Bar / Baz.
         /// </summary>
         private TreeNode treenode(Assembly asm, string s)
         {
-            if (s.IndexOf(".dll") > 0)
+            if (s.IndexOf(".dll") > 0 || s.IndexOf(".exe") > 0)
             {
-                s = s.Substring(0, s.IndexOf(".dll"));
+                s = s.Substring(0, s.LastIndexOf('.'));
             }
             TreeNode tn = new TreeNode(s);
             Type[] mods = asm.GetTypes();
@@ -68,9 +68,8 @@ namespace Intellisense
             foreach (Type mod in mods)
             {
                 str = mod.ToString();
-                // Only types whose full name contains the module name are listed.
-                // Substring(s.Length + 1) assumes that name is a prefix followed by a separator.
-                if (str.IndexOf(s) >= 0)
+                // Only types whose full name starts with the module name and a dot are listed.
+                if (str.IndexOf(s + ".") == 0)
                 {
                     strs = str.Substring(s.Length + 1).Split(splt);
                     TreeNode typeNode = treenode(ref tn, 0, strs);

@@ -261,6 +261,10 @@ public class FenteroToolTests
             IntellisenseEditor code = editor.sourceRTB;
             Assert.Contains("<EventDefinition name=\"User message\" event=\"ShowMessage\"/>", editor.sourceXmlRTB.Text);
             Assert.Contains("public void ShowMessage()", code.Text);
+            // System.dll's Microsoft.Win32.SystemEvents is no part of its System tree.
+            TreeNode system = All<TreeView>(editor).Single().Nodes[0].Nodes[0];
+            Assert.Contains("Uri", system.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.DoesNotContain("ft", system.Nodes.Cast<TreeNode>().Select(n => n.Text));
             foreach (string keyword in new[] { "class", "void" })
             {
                 code.Select(code.Text.IndexOf(keyword), keyword.Length);
@@ -272,6 +276,26 @@ public class FenteroToolTests
             Assert.Contains("Show(System.String)", shown);
             Assert.All(shown, i => Assert.StartsWith("Show(", i));
             Assert.Contains("Run(System.Windows.Forms.Form)", Type(code, "Application", 'R'));
+            // A click on the first character of the XML pane, which has no outline, changes nothing.
+            Point p = editor.sourceXmlRTB.GetPositionFromCharIndex(0);
+            typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor.sourceXmlRTB, new object[] { new MouseEventArgs(MouseButtons.Left, 1, p.X + 1, p.Y + 1, 0) });
+            // Opened in the same editor: a control file referencing an .exe, its source a using line
+            // and an enum; one completion list, of the .exe's types. Saved twice, all is kept.
+            string xml = Path.Combine(InNewFolder(() => { }), "Tool.xml"), cs = Path.ChangeExtension(xml, ".cs");
+            File.WriteAllText(xml, "<root><Compilation name=\"Tool.dll\"><References><Reference name=\"Fentero.exe\"/></References></Compilation></root>");
+            File.WriteAllText(cs, "using Fentero;\npublic enum Mode\n{\n\tA\n}\n");
+            editor.OpenFile(xml);
+            Assert.Contains("FenteroForm", Type(code, "Forms", 'F'));
+            editor.SaveFile();
+            code.AppendText("\n// saved again");
+            editor.SaveFile();
+            Assert.StartsWith("using Fentero;\npublic enum Mode\n{\n\tA\n}\n", File.ReadAllText(cs));
+            Assert.EndsWith("// saved again\n", File.ReadAllText(cs));
+            // A class's fields are kept as they are.
+            File.WriteAllText(cs, "namespace Tool\n{\n\tpublic class User\n\t{\n\t\tint count;\n\t\tint total;\n\t}\n}\n");
+            editor.OpenFile(xml);
+            editor.SaveFile();
+            Assert.Contains("\t\tint count;\n\t\tint total;\n\t}", File.ReadAllText(cs));
         }
     }
 
