@@ -718,6 +718,8 @@ namespace TelroTro {
                             cmd += prod[ctr++];
                         }
                         ps.Add("~" + cmd);
+                        chr = ctr - 1;
+                        cmd = scmd;
                         break;
                     case '_':
                         scmd = cmd;
@@ -877,6 +879,8 @@ namespace TelroTro {
                             cmd += prod[ctr++];
                         }
                         ps.Add("~" + cmd);
+                        chr = ctr - 1;
+                        cmd = scmd;
                         break;
                     case '_':
                         scmd = cmd;

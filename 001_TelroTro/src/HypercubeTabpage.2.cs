@@ -498,7 +498,7 @@ namespace TelroTro
                     // reports failure; the cell is then removed again.
                     if(nxt.Count > pathlen || !test_start(occupied, data, i, nxt))
                     {
-                        if(lnxt.Count < 10000 && nxt.Count >= pathlen && testKnightLine(occupied, nxt))
+                        if(lnxt.Count < 10000 && nxt.Count == pathlen && testKnightLine(occupied, nxt))
                         {
                             Collection<int> newnxt = new Collection<int>();
                             foreach(int n in nxt) newnxt.Add(n);

@@ -600,7 +600,7 @@ namespace TelroTro
                             PathPair.UnPathPaired(cube, pairs);
                         }
                         else
-                            PairingCube(cube, tops, main, tel = tel - 1);
+                            PairingCube(cube, tops, main, tel - 1);
                     }
                 }
                 PathPair.UnPathPaired(cube, pairs);

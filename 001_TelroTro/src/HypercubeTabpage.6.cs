@@ -314,10 +314,11 @@ namespace TelroTro
                         // try.
                         return false;
                     }
-                    // Try the next neighbour of the current cell. The new cell is written without
-                    // a check, so the caller must validate it.
+                    // Try the next neighbour of the current cell, clearing the old one. The new
+                    // cell is written without a check, so the caller must validate it.
                     if (++indx < data[_pmn].Count)
                     {
+                        cube[_pmn / 0x10][(_pmn / 0x4) % 0x4][_pmn % 0x4] = cubinit;
                         _pmn = data[_pmn][indx];
                         cube[_pmn / 0x10][(_pmn / 0x4) % 0x4][_pmn % 0x4] = _mn;
                         return true;

@@ -31,8 +31,13 @@ namespace TelroTro
 						wrt.IndentChar = '\t';
 						wrt.WriteStartDocument();
 						bool foundworkbook = false;
-						while (rdr.Read())
+						// WriteNode and writeWorkSheet leave the reader on the node after the copied
+						// one, so that node is taken next without another Read.
+						bool copied = false;
+						while (copied ? !rdr.EOF : rdr.Read())
 						{
+							copied = rdr.NodeType == XmlNodeType.ProcessingInstruction || rdr.NodeType == XmlNodeType.Element
+								&& (foundworkbook || rdr.Name == "Styles" || rdr.Name == "Worksheet");
 							if (rdr.NodeType == XmlNodeType.ProcessingInstruction)
 							{
 								wrt.WriteNode(rdr, true);
@@ -76,8 +81,8 @@ namespace TelroTro
 						wrt.WriteEndDocument();
 					}
 				}
+				new StartSpreadSheet.StartSpreadSheet(dstpath);
 			}
-			new StartSpreadSheet.StartSpreadSheet(dstpath);
 		}
 
 		private void writeWorkSheet(XmlTextWriter wrt, XmlTextReader rdr, string WorksheetName)
