@@ -41,7 +41,7 @@ namespace TelroTro.StartSpreadSheet
         /// File.Exists check.
         /// </summary>
         static string Excel = Program("excel");
-        static string ExcelArg = null;
+        [ThreadStatic] static string ExcelArg = null;
         public static void ThreadProc()
         {
             if (!File.Exists(Excel))
@@ -72,8 +72,7 @@ namespace TelroTro.StartSpreadSheet
         }
         public StartSpreadSheet(string file)
         {
-            ExcelArg = file;
-            Thread t = new Thread(new ThreadStart(StartSpreadSheet.ThreadProc));
+            Thread t = new Thread(() => { ExcelArg = file; StartSpreadSheet.ThreadProc(); });
             t.Start();
         }
     }

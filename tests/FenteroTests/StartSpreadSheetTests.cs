@@ -20,5 +20,7 @@ public class StartSpreadSheetTests
         new StartSpreadSheet(Path.Combine(TestHome.FenteRo, "SpreadSheets", "TestSpreadSheet.xml"));
         Assert.Equal(Path.Combine(TestHome.FenteRo, "SpreadSheets") + "|TestSpreadSheet.xml", TestHome.WaitRecorded());
         Assert.Equal(cwd, Directory.GetCurrentDirectory());
+        new StartSpreadSheet();
+        Assert.Equal(Path.Combine(TestHome.FenteRo, "SpreadSheets") + "|", TestHome.WaitRecorded());
     }
 }
