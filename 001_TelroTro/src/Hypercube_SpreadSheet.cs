@@ -36,21 +36,23 @@ namespace TelroTro
 						bool copied = false;
 						while (copied ? !rdr.EOF : rdr.Read())
 						{
-							copied = rdr.NodeType == XmlNodeType.ProcessingInstruction || rdr.NodeType == XmlNodeType.Element
-								&& (foundworkbook || rdr.Name == "Styles" || rdr.Name == "Worksheet");
+							copied = false;
 							if (rdr.NodeType == XmlNodeType.ProcessingInstruction)
 							{
 								wrt.WriteNode(rdr, true);
+								copied = true;
 							}
 							else if (rdr.NodeType == XmlNodeType.Element)
 							{
 								if (rdr.Name == "Styles")
 								{
 									wrt.WriteNode(rdr, true);
+									copied = true;
 								}
 								else if (rdr.Name == "Worksheet")
 								{
 									writeWorkSheet(wrt, rdr, "SheetName");
+									copied = true;
 									if (Order == 16)
 									{
 										writeWorkSheet(wrt, "Octants");
@@ -59,6 +61,7 @@ namespace TelroTro
 								else if (foundworkbook)
 								{
 									wrt.WriteNode(rdr, true);
+									copied = true;
 								}
 								else
 								{
