@@ -21,7 +21,7 @@ static class TestHome
     static TestHome()
     {
         if (Directory.Exists(FenteRo)) Directory.Delete(FenteRo, true);
-        string shipped = Path.Combine(Repo, "004_Fentero", "FenteRo");
+        string shipped = Path.Combine(Repo, "Fentero", "FenteRo");
         if (Directory.Exists(shipped)) Copy(shipped, FenteRo);
         Directory.CreateDirectory(Path.Combine(FenteRo, "SpreadSheets"));
         File.WriteAllText(Recorder, "#!/bin/sh\necho \"$(pwd)|$*\" > " + Recorded + "\n");
