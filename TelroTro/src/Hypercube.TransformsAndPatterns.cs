@@ -279,10 +279,10 @@ namespace TelroTro
             int[] perm = prm.perm;
 
             int i;
-            bool minone;
-            int[] gx;
-            int qq, j, u;
-            bool tq;
+            bool analitic;
+            int[] digits;
+            int radix, j, u;
+            bool permuteAxes;
             int k;
             if (prm.func == '=')
             {
@@ -306,31 +306,31 @@ namespace TelroTro
             }
             else if (prm.func == '#')
             {
-                h1.Check(out minone);
-                gx = new int[perm.Length];
+                h1.Check(out analitic);
+                digits = new int[perm.Length];
                 // Radix: Order when perm has one entry per dimension, otherwise base 2.
-                qq = (perm.Length == h.Dim ? h.Order : 2);
+                radix = (perm.Length == h.Dim ? h.Order : 2);
                 while (n >= 0 && run[n] < ((h1.BOrder == null) ? h1.Order : h1.BOrder[n]))
                 {
 
                     // Values are shifted to start at 0 before the digits are split, unless Check
-                    // reports minone.
-                    x = h1.Posit(run) - (minone ? 0 : 1);
+                    // reports analitic.
+                    x = h1.Posit(run) - (analitic ? 0 : 1);
 
-                    for (j = 0; j < gx.Length; j++)
+                    for (j = 0; j < digits.Length; j++)
                     {
                         // Digits come out least significant first. Digit j is stored at position
-                        // gx.Length-1-perm[j], which moves it when the number is rebuilt most
+                        // digits.Length-1-perm[j], which moves it when the number is rebuilt most
                         // significant first below.
-                        gx[gx.Length - 1 - perm[j]] = (int)(Int64)(x % qq);
-                        x /= qq;
+                        digits[digits.Length - 1 - perm[j]] = (int)(Int64)(x % radix);
+                        x /= radix;
                     }
                     // x - x resets x to zero while keeping the numeric type.
                     x = x - x;
-                    for (u = 0; u < gx.Length; u++)
+                    for (u = 0; u < digits.Length; u++)
                     {
                         // The rebuilt value is 0-based; the 1 taken off earlier is not added back.
-                        x = x * qq + gx[u];
+                        x = x * radix + digits[u];
                     }
                     h.Posit(run, x);
                     n = h1.Dim - 1;
@@ -343,7 +343,7 @@ namespace TelroTro
             else
             {
 
-                tq = prm.func == '^';
+                permuteAxes = prm.func == '^';
                 while (n >= 0 && run[n] < ((h1.BOrder == null) ? h1.Order : h1.BOrder[n]))
                 {
 
@@ -355,7 +355,7 @@ namespace TelroTro
                             // With '^' the index is run[perm[k]], which permutes the axes.
                             // Otherwise it is perm[run[k]], which renumbers the positions along an
                             // axis.
-                            idx[k] = (tq ? run[perm[k]] : perm[run[k]]);
+                            idx[k] = (permuteAxes ? run[perm[k]] : perm[run[k]]);
                         }
                         else
                         {
@@ -441,15 +441,15 @@ namespace TelroTro
 			Order=(Sub!=null?Sub.Count:Sb.Count);
 			tb.Text=caption+"\r\nPattern Summing page Dim "+Dim.ToString()+" Order "+Order.ToString()+"\r\n";
 			Integer []sums=new Integer[Power];
-			bool analitic; string jj; 
+			bool analitic; string err; 
 			// The first magic sum later scales the cube pattern targets, so analitic must be known
 			// before the sums are computed.
-			if (Check(out analitic, out jj))
+			if (Check(out analitic, out err))
 			{
 				tb.Text+="\r\n"+(analitic?"analitic ":"regular ")+"numberrange ok \r\n";
 			} else
 			{
-				tb.Text+="\r\n numberrange ERROR "+jj+"\r\n";
+				tb.Text+="\r\n numberrange ERROR "+err+"\r\n";
 			}
 			int i;string docPath;
 
@@ -619,7 +619,7 @@ namespace TelroTro
 			string ss="test Pattern "+name+"\r\n";ss+=magsum.ToString()+"\r\n";
 			int [] jdx=new int[3];
 			int [] idx=new int [3]; int [] pdx=new int[3];
-			int dim=pattern.PatternOrder();
+			int patternOrder=pattern.PatternOrder();
 			ss+=pattern.Pattern();
 			
 			jdx[0] = 0;
@@ -634,13 +634,13 @@ namespace TelroTro
 
 						HypercubeNumber<T,U> num=new HypercubeNumber<T,U>(0);
 						idx[0] = 0;
-						while (idx[0]<dim)
+						while (idx[0]<patternOrder)
 						{
 							idx[1] = 0;
-							while (idx[1]<dim)
+							while (idx[1]<patternOrder)
 							{
 								idx[2] = 0;
-								while (idx[2]<dim)
+								while (idx[2]<patternOrder)
 								{
 									int p=pattern.PatternNumber(idx);
 									if (p>0)
