@@ -400,11 +400,11 @@ namespace TelroTro {
         /// title in braces.
         /// </summary>
         public Hypercube<T,U> DynamicNumbering(ref string title) {
-            DynamicNumberingDialog ddd;
-            if ((ddd = new DynamicNumberingDialog(title, Dim, Order)).ShowDialog() == DialogResult.OK) {
+            DynamicNumberingDialog dialog;
+            if ((dialog = new DynamicNumberingDialog(title, Dim, Order)).ShowDialog() == DialogResult.OK) {
                 Cursor.Current = Cursors.WaitCursor;
-                title = "{" + ddd.production + "} " + title;
-                return new Hypercube<T,U>(ddd.production, this);
+                title = "{" + dialog.production + "} " + title;
+                return new Hypercube<T,U>(dialog.production, this);
             }
             else {
                 return null;
@@ -424,10 +424,10 @@ namespace TelroTro {
             // A null include list is passed to Produce.
             Collection<Include> incl = null;
             hxch.Produce(prod, incl);
-            bool constant_sum;
-            // A non-constant sum is taken to mean the values start at 1 rather than 0, so 1 is
-            // subtracted from each value before it is split into digits.
-            src.Check(out constant_sum); //check the source, might be minus an element
+            bool analitic;
+            // When the values are not analitic they are taken to start at 1 rather than 0, so 1
+            // is subtracted from each value before it is split into digits.
+            src.Check(out analitic); //check the source, might be minus an element
             Dim = src.Dim;
             Order = src.Order;
             hyperCube(Dim, Order); //build a hypercube with the correct dimensions
@@ -439,7 +439,7 @@ namespace TelroTro {
             // Walks every coordinate of the cube like an odometer, with the last index turning
             // fastest. The inner loop leaves i at -1 when the walk is complete.
             for (i = Dim - 1; i >= 0 && capsp[i] < Order; ) {
-                newposit = src.Posit(capsp) + (constant_sum ? 0 : -1);
+                newposit = src.Posit(capsp) + (analitic ? 0 : -1);
                 for (n = 0; n < Dim; n++) {
                     // The digits come out least significant first. For order 3 and value 5, fullp
                     // becomes [2,1].
@@ -728,7 +728,7 @@ namespace TelroTro {
                         while (ctr < prod.Length && Char.IsDigit(prod[ctr])) {
                             cmd += prod[ctr++];
                         }
-                        int foo;
+                        int number;
                         // "_" followed by digits and "[...]" is added as one token that includes
                         // the digits.
                         if (ctr < prod.Length && prod[ctr] == '[' && (ctr2 = prod.IndexOf("]", ctr + 1)) > chr) { //n-agonal rotation
@@ -744,7 +744,7 @@ namespace TelroTro {
                             cmd = "";
                             chr = ctr2;
                         }
-                        else if (int.TryParse(cmd, out foo)) { // by a number,
+                        else if (int.TryParse(cmd, out number)) { // by a number,
                             cmd = prod.Substring(chr, ctr - chr);
                             // chr is set to the last digit, so the loop's increment continues at
                             // the first character after the number.
@@ -889,7 +889,7 @@ namespace TelroTro {
                         while (ctr < prod.Length && Char.IsDigit(prod[ctr])) {
                             cmd += prod[ctr++];
                         }
-                        int foo;
+                        int number;
                         if (ctr < prod.Length && prod[ctr] == '[' && (ctr2 = prod.IndexOf("]", ctr + 1)) > chr) { //n-agonal rotation
                             cmd = prod.Substring(chr, ctr2 + 1 - chr);
                             chr = ctr2;
@@ -901,7 +901,7 @@ namespace TelroTro {
                             cmd = "";
                             chr = ctr2;
                         }
-                        else if (int.TryParse(cmd, out foo)) { // by a number,
+                        else if (int.TryParse(cmd, out number)) { // by a number,
                             cmd = prod.Substring(chr, ctr - chr);
                             chr = ctr - 1;
                             ps.Add(scmd + cmd);
