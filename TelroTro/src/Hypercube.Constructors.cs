@@ -223,7 +223,7 @@ namespace TelroTro
         /// <param name="cmp"></param>
         public Hypercube(Hypercube<T, U> src, int[] rep, int[] trs, int[][] prm, int[] cmp)
         {
-            bool hpc; src.Check(out hpc);
+            bool analitic; src.Check(out analitic);
             this.Dim = src.Dim; this.Order = src.Order;
             hyperCube(Dim, Order);
             HypercubeNumber<T, U> num;
@@ -233,7 +233,7 @@ namespace TelroTro
                 // Check reports whether the source numbering starts at zero. If it does not, one
                 // is subtracted so that every value is zero-based before its base-Order digits are
                 // taken.
-                num = src.Posit(idx) - (hpc ? 0 : 1);
+                num = src.Posit(idx) - (analitic ? 0 : 1);
                 for (int cntr = 0; cntr < Dim; cntr++)
                     pos[cntr] = prm[cntr][idx[trs[cntr]]];
                 for (int cntr = 0; cntr < Dim; cntr++)
@@ -274,14 +274,14 @@ namespace TelroTro
         /// <param name="dgc"></param>
         public Hypercube(Hypercube<T, U> src, int[] rep, int[] trs, int[][] prm, int[] cmp, int[] dgc)
         {
-            bool hpc; src.Check(out hpc);
+            bool analitic; src.Check(out analitic);
             this.Dim = src.Dim; this.Order = src.Order;
             hyperCube(Dim, Order);
             HypercubeNumber<T, U> num;
             int id = Dim - 1; int[] idx = new int[Dim]; int[] pos = new int[Dim];
             while ((id >= 0) && (idx[id] < Order))
             {
-                num = src.Posit(idx) - (hpc ? 0 : 1);
+                num = src.Posit(idx) - (analitic ? 0 : 1);
                 for (int cntr = 0; cntr < Dim; cntr++)
                     pos[cntr] = prm[cntr][idx[trs[cntr]]];
                 for (int cntr = 0; cntr < Dim; cntr++)
@@ -352,16 +352,16 @@ namespace TelroTro
             }
             // This compares only axes 0 and 1, so the source must have at least two dimensions.
             if (indpos[1] < indpos[0]) { trs[1] = 0; trs[0] = 1; }
-            bool hpc; src.Check(out hpc);
+            bool analitic; src.Check(out analitic);
             // The digit split below uses base 4, not Order, whatever the order of the source.
-            int apvl = 4;
+            int radix = 4;
             indx[trs[0]] = 0;
             hyperCube(Dim, Order);
             HypercubeNumber<T, U> num;
             int id = Dim - 1; int[] idx = new int[Dim]; HypercubeNumber<T, U>[] ncomps = new HypercubeNumber<T,U>[cmp.Length];
             while ((id >= 0) && (indx[id] < Order))
             {
-                num = src.Posit(indx) - (hpc ? 0 : 1);
+                num = src.Posit(indx) - (analitic ? 0 : 1);
                 for (int cntr = 0; cntr < Dim; cntr++)
                     idx[cntr] = prm[cntr][indx[trs[cntr]]];
                 for (int cntr = 0; cntr < Dim; cntr++)
@@ -372,12 +372,12 @@ namespace TelroTro
                     {
                         // cmp holds the identity order here, so the three base-4 digits go back in
                         // their own places.
-                        ncomps[cntr] = num % apvl;
-                        num /= apvl;
+                        ncomps[cntr] = num % radix;
+                        num /= radix;
                     }
                     for (int cntr = 0; cntr < cmp.Length; cntr++)
                     {
-                        num = num * apvl + ncomps[cmp[cntr]];
+                        num = num * radix + ncomps[cmp[cntr]];
                     }
                 }
                 Posit(idx, num);
@@ -487,11 +487,11 @@ namespace TelroTro
         /// <summary>
         /// This function constructs a hypercube from a mathematical formula
         /// </summary>
-        /// <param name="tmp"></param>
+        /// <param name="caption"></param>
         /// <param name="dim"></param>
         /// <param name="order"></param>
         /// <param name="lines"></param>
-        public Hypercube(string tmp, int dim, int order, Collection<string> lines)
+        public Hypercube(string caption, int dim, int order, Collection<string> lines)
         {
             this.Dim = dim; this.Order = order;
             Hypercube<T, U> hcb = HypercubeMath(lines);
@@ -499,17 +499,17 @@ namespace TelroTro
             this.Order = hcb.Order;
             this.Sub = hcb.Sub;
             this.Sb = hcb.Sb;
-            this.Caption = tmp;
+            this.Caption = caption;
         }
 
         /// <summary>
         /// This function constructs a hypercube from a mathematical formula
         /// </summary>
-        /// <param name="tmp"></param>
+        /// <param name="caption"></param>
         /// <param name="dim"></param>
         /// <param name="order"></param>
         /// <param name="prod"></param>
-        public Hypercube(string tmp, int dim, int order, string prod)
+        public Hypercube(string caption, int dim, int order, string prod)
         {
            this.Dim = dim; this.Order = order;
            Hypercube<T, U> hcb = HypercubeMath(prod);
@@ -517,7 +517,7 @@ namespace TelroTro
            this.Order = hcb.Order;
            this.Sub = hcb.Sub;
            this.Sb = hcb.Sb;
-           // This overload uses the formula text as the caption, while the one above uses tmp.
+           // This overload uses the formula text as the caption, not the caption argument.
            this.Caption = prod;
         }
 
@@ -615,9 +615,9 @@ namespace TelroTro
         /// <param name="src"></param>
         public Hypercube(Hypercube<T, U> src)
         {
-            // With block orders, hpc stays true and the values are copied unchanged. Only the
+            // With block orders, analitic stays true and the values are copied unchanged. Only the
             // single-order path uses Check and moves the values to zero-based.
-            bool hpc = true;
+            bool analitic = true;
             this.Dim = src.Dim; this.BOrder = src.BOrder; this.Order = src.Order;
             int id; int[] idx;
             if (this.BOrder != null)
@@ -626,7 +626,7 @@ namespace TelroTro
                 id = Dim - 1; idx = new int[Dim];
                 while ((id >= 0) && (idx[id] < this.BOrder[id]))
                 {
-                    this.Posit(idx, src.Posit(idx) + (hpc ? 0 : -1));
+                    this.Posit(idx, src.Posit(idx) + (analitic ? 0 : -1));
                     id = Dim - 1;
                     while ((id >= 0) && (++idx[id] == this.BOrder[id]))
                         idx[id--] = 0;
@@ -634,12 +634,12 @@ namespace TelroTro
             }
             else
             {
-                src.Check(out hpc);
+                src.Check(out analitic);
                 hyperCube(Dim, Order);
                 id = Dim - 1; idx = new int[Dim];
                 while ((id >= 0) && (idx[id] < Order))
                 {
-                    this.Posit(idx, src.Posit(idx) + (hpc ? 0 : -1));
+                    this.Posit(idx, src.Posit(idx) + (analitic ? 0 : -1));
                     id = Dim - 1;
                     while ((id >= 0) && (++idx[id] == Order))
                         idx[id--] = 0;
@@ -653,7 +653,7 @@ namespace TelroTro
         /// <param name="src"></param>
         public Hypercube(Hypercube<T, U> src, int[] octpos, int order)
         {
-            bool hpc = true;
+            bool analitic = true;
             this.Dim = src.Dim; this.BOrder = src.BOrder; this.Order = src.Order;
             int id; int[] idx, ipos;
             if (this.BOrder != null)
@@ -663,14 +663,14 @@ namespace TelroTro
                 hyperCube(Dim, BOrder);
                 return;
             }
-            src.Check(out hpc);
+            src.Check(out analitic);
             hyperCube(Dim, order);
             id = Dim - 1; idx = new int[Dim]; ipos = new int[Dim];
             while ((id >= 0) && (idx[id] < order))
             {
                 for (int cntr = 0; cntr < Dim; cntr++)
                     ipos[cntr] = (octpos[cntr] + idx[cntr]) % src.Order;
-                this.Posit(idx, src.Posit(ipos) + (hpc ? 0 : -1));
+                this.Posit(idx, src.Posit(ipos) + (analitic ? 0 : -1));
                 id = Dim - 1;
                 while ((id >= 0) && (++idx[id] == order))
                     idx[id--] = 0;
