@@ -129,8 +129,8 @@ namespace TelroTro
 
 			//order
 			int newOrder = Order;
-			//base
-			int newBase = Power;
+			//power
+			int newPower = Power;
 
 			//general offset
 			int offsetj = 1 + Dim;
@@ -191,13 +191,13 @@ namespace TelroTro
 				{
 					foreach (int corneri in cornerlist)
 					{
-						writeSquare(wrt, corneri, offsetp, Caption, Dim, newOrder, newBase, valcube, addrdefnames,
+						writeSquare(wrt, corneri, offsetp, Caption, Dim, newOrder, newPower, valcube, addrdefnames,
 						            gridformulas, "", squareXcaption);
 					}
 				}
 				else
 				{
-					writeSquare(wrt, offset, offsetp, Caption, Dim, newOrder, newBase, valcube, addrdefnames,
+					writeSquare(wrt, offset, offsetp, Caption, Dim, newOrder, newPower, valcube, addrdefnames,
 					            gridformulas, "", squareXcaption);
 				}
 			}
@@ -218,32 +218,32 @@ namespace TelroTro
 					gridformulas[0] = newformula.Replace("replc", initpos[2].ToString());
 					if (initpos[2] == 0)
 					{
-						writeSquare(wrt, offset + (1 + 2 * newBase + newOrder) * initpos[2], offsetp, Caption,
-						            Dim, newOrder, newBase, valcube, addrdefnames, gridformulas, "", squareXcaption);
+						writeSquare(wrt, offset + (1 + 2 * newPower + newOrder) * initpos[2], offsetp, Caption,
+						            Dim, newOrder, newPower, valcube, addrdefnames, gridformulas, "", squareXcaption);
 					}
 					else
 					{
-						writeSquare(wrt, offset + (1 + 2 * newBase + newOrder) * initpos[2], offsetp, Caption,
-						            Dim, newOrder, newBase, valcube, addrdefnames, gridformulas,
+						writeSquare(wrt, offset + (1 + 2 * newPower + newOrder) * initpos[2], offsetp, Caption,
+						            Dim, newOrder, newPower, valcube, addrdefnames, gridformulas,
 						            " layer " + initpos[2].ToString(), squareXcaption);
 					}
 				}
 				int[] pos = new int[3];
 				pos[2] = 1;
 
-				offset += 2 * (newBase - 1);
+				offset += 2 * (newPower - 1);
 				int suminccounter = 1;
-				int switchblock = 1 + 2 * newBase;
+				int switchblock = 1 + 2 * newPower;
 
-				if (newBase > 1)
+				if (newPower > 1)
 				{
 					for (int randi = 0; randi < offsetp.Count; randi++)
 					{
-						offsetp[randi] += (newBase - 1);
+						offsetp[randi] += (newPower - 1);
 					}
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               "pilar sums", newOrder, newBase, suminccounter, pos);
+				               "pilar sums", newOrder, newPower, suminccounter, pos);
 
 				pos[0] = 0;
 				pos[1] = 1;
@@ -254,7 +254,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = 0;
 				pos[1] = -1;
@@ -265,7 +265,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = 1;
 				pos[1] = 0;
@@ -276,7 +276,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = -1;
 				pos[1] = 0;
@@ -287,7 +287,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = 1;
 				pos[1] = 1;
@@ -298,7 +298,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = 1;
 				pos[1] = -1;
@@ -309,7 +309,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = -1;
 				pos[1] = -1;
@@ -320,7 +320,7 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
 				pos[0] = -1;
 				pos[1] = 1;
@@ -331,13 +331,13 @@ namespace TelroTro
 					caption += pos[posdim] + (posdim < Dim - 1 ? "," : ">");
 				}
 				writeSumSquare(wrt, offset + (switchblock + newOrder) * (newOrder + suminccounter - 1), offsetp,
-				               caption, newOrder, newBase, suminccounter, pos);
+				               caption, newOrder, newPower, suminccounter, pos);
 
-				if (newBase > 1)
+				if (newPower > 1)
 				{
 					for (int randi = 0; randi < offsetp.Count; randi++)
 					{
-						offsetp[randi] += (newBase - 1);
+						offsetp[randi] += (newPower - 1);
 					}
 				}
 			}
