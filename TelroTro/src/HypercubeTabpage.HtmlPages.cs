@@ -286,7 +286,7 @@ namespace TelroTro
 			   {
 			   // The writer is disposed even if a group test throws, so the file handle is
 			   // released and the partial output is flushed.
-			   if (writ != null) ((IDisposable)writ).Dispose();
+			   if (writ != null) writ.Dispose();
 			   }
 		     }
 		  /// <summary>
