@@ -255,8 +255,7 @@ namespace TelroTro
                         if(complete)
                         {
                             fentero.Add(new Hypercube<Numeric<int>, int>(cube));
-                            int cnt = identified.Count;
-                            string confirm = cnt.ToString() + " : ";
+                            string confirm = identified.Count.ToString() + " : ";
                             foreach(var i in identified) confirm += i.ToString("D2") + " ";
                             // The stored text lists the visited cells, then a carriage return,
                             // then the move choice of every cell, so this state can be pasted back

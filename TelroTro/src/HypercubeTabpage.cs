@@ -27,11 +27,10 @@ namespace TelroTro
                             Hypercube<Numeric<int>, int> htcube = new Hypercube<Numeric<int>, int>(dir, file, kopstr);
                             htcube.kopstring = kopstr;
 
-                            ListBox lbx = contextListbox;
                             // The list box must sit two levels below a SplitContainer, inside one
                             // of its panels. Otherwise no variants are built, and only the empty
                             // stats string is appended below.
-                            SplitContainer sc = lbx.Parent.Parent as SplitContainer;
+                            SplitContainer sc = contextListbox.Parent.Parent as SplitContainer;
                             if (sc != null)
                             {
                                 TabControl tctl = null;
@@ -89,8 +88,7 @@ namespace TelroTro
                             Hypercube<Numeric<int>, int> htcube = new Hypercube<Numeric<int>, int>(dir, file, kopstr);
                             htcube.kopstring = kopstr;
 
-                            ListBox lbx = contextListbox;
-                            SplitContainer sc = lbx.Parent.Parent as SplitContainer;
+                            SplitContainer sc = contextListbox.Parent.Parent as SplitContainer;
                             if (sc != null)
                             {
                                 TabControl tctl = null;
@@ -147,8 +145,7 @@ namespace TelroTro
                             Hypercube<Numeric<int>, int> htcube = new Hypercube<Numeric<int>, int>(dir, file, kopstr);
                             htcube.kopstring = kopstr;
 
-                            ListBox lbx = contextListbox;
-                            SplitContainer sc = lbx.Parent.Parent as SplitContainer;
+                            SplitContainer sc = contextListbox.Parent.Parent as SplitContainer;
                             if (sc != null)
                             {
                                 TabControl tctl = null;
@@ -441,15 +438,12 @@ namespace TelroTro
                                     if (k >= 0 && k < streamwriters.Length - 1)
                                     {
                                         counters[k] += 1;
-                                        int l = counters[k];
-                                        string out1 = l.ToString() + " " + str + cube.SquareQualifier();
-                                        streamwriters[k].WriteLine(out1);
+                                        streamwriters[k].WriteLine(counters[k].ToString() + " " + str + cube.SquareQualifier());
                                     }
                                     else
                                     {
                                         counters[streamwriters.Length - 1] += 1;
-                                        string out2 = str + cube.SquareQualifier();
-                                        streamwriters[streamwriters.Length - 1].WriteLine(out2);
+                                        streamwriters[streamwriters.Length - 1].WriteLine(str + cube.SquareQualifier());
                                     }
                                 }
                             }
@@ -505,8 +499,7 @@ namespace TelroTro
                     // The reset means later sibling branches explore their deeper levels from
                     // index 0 rather than from the saved point.
                     sidx[k] = 0;
-                    KnightJumptour rk2 = rks[kidx[k]];
-                    Collection<KnightJumptour> rtrns = KnightJumpTours(kidx, k + 1, rk2, vecs);
+                    Collection<KnightJumptour> rtrns = KnightJumpTours(kidx, k + 1, rks[kidx[k]], vecs);
                     // A non-null return means the search stopped or reached full depth. It goes
                     // straight up unchanged, leaving kidx as the path to that point.
                     if (rtrns != null)
