@@ -15,14 +15,14 @@ namespace TelroTro
             for (int i = 0; i < 4; i++)
                 matrix[i] = new int[4];
 
-            string DriveQ = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            DriveQ = Path.Combine(DriveQ, @"FenteRo");
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            folder = Path.Combine(folder, @"FenteRo");
 
-            string aw4 = Path.Combine(DriveQ, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpSquarePrimary.html"));
+            string aw4 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpSquarePrimary.html"));
 
-            DriveQ = Path.Combine(DriveQ, "ExternData");
-            DriveQ = Path.Combine(DriveQ, "AlexDoe");
-            string txtfile = Path.Combine(DriveQ, "Knightjumpsquares08irregular.html");
+            folder = Path.Combine(folder, "ExternData");
+            folder = Path.Combine(folder, "AlexDoe");
+            string txtfile = Path.Combine(folder, "Knightjumpsquares08irregular.html");
             Collection<Hypercube<Numeric<int>, int>> cube = ReadFile(txtfile, ref matrix);
 
             txtfile = Path.Combine(Path.GetDirectoryName(txtfile), "Knightjumpsquares08Beverley.html");
@@ -219,14 +219,14 @@ namespace TelroTro
         }
         void KnightJumpFenteRo()
         {
-            string DriveQ = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            DriveQ = Path.Combine(DriveQ, @"FenteRo");
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            folder = Path.Combine(folder, @"FenteRo");
 
-            string aw3 = Path.Combine(DriveQ, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
+            string aw3 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
 
-            DriveQ = Path.Combine(DriveQ, "ExternData");
-            DriveQ = Path.Combine(DriveQ, "KenDoe");
-            aw3 = Path.Combine(DriveQ, "hyper7d04x357_N.csv");
+            folder = Path.Combine(folder, "ExternData");
+            folder = Path.Combine(folder, "KenDoe");
+            aw3 = Path.Combine(folder, "hyper7d04x357_N.csv");
 
             using (StreamReader txtRead = new StreamReader(aw3))
             {
@@ -295,14 +295,14 @@ namespace TelroTro
                 for (int j = 0; j < 4; j++)
                     matrix[i][j] = new int[4];
             }
-            string DriveQ = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            DriveQ = Path.Combine(DriveQ, @"FenteRo");
+            string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            folder = Path.Combine(folder, @"FenteRo");
 
-            string aw3 = Path.Combine(DriveQ, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
+            string aw3 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
 
-            DriveQ = Path.Combine(DriveQ, "ExternData");
-            DriveQ = Path.Combine(DriveQ, "KnightJumpCubes");
-            aw3 = Path.Combine(DriveQ, "KnightJumpPrimaries_Cube04.txt");
+            folder = Path.Combine(folder, "ExternData");
+            folder = Path.Combine(folder, "KnightJumpCubes");
+            aw3 = Path.Combine(folder, "KnightJumpPrimaries_Cube04.txt");
             Collection<Hypercube<Numeric<int>, int>> cube = ReadFile(aw3, ref matrix);
             for (int i = 0; i < cube.Count; i++)
                 cube[i].kopstring = cube[i].kopstring.Substring(cube[i].kopstring.IndexOf(":") + 1);
