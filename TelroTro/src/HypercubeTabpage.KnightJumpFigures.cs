@@ -18,7 +18,7 @@ namespace TelroTro
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             folder = Path.Combine(folder, @"FenteRo");
 
-            string aw4 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpSquarePrimary.html"));
+            string htmlfile = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpSquarePrimary.html"));
 
             folder = Path.Combine(folder, "ExternData");
             folder = Path.Combine(folder, "AlexDoe");
@@ -116,7 +116,7 @@ namespace TelroTro
                 for (int i = 0; i < fentero.Count; i++)
                     fentero[i].kopstring = "KTP" + i.ToString("D3") + ":" + fentero[i].kopstring;
 
-                HtmlSquareWrite(aw4, fentero);
+                HtmlSquareWrite(htmlfile, fentero);
 
                 cb1 = fentero;
                 fentero = new Collection<Hypercube<Numeric<int>, int>>();
@@ -177,7 +177,7 @@ namespace TelroTro
                         }
                     }
                 }
-                aw4 = aw4.Replace("Primary", "Squares");
+                htmlfile = htmlfile.Replace("Primary", "Squares");
 
                 for (int i = 0; i < fentero.Count; i++)
                     fentero[i].kopstring = "KTS" + i.ToString("D3") + " : " + fentero[i].kopstring;
@@ -214,7 +214,7 @@ namespace TelroTro
                         fentero[i].historic += ":irregular (" + h.kopstring.Substring(h.kopstring.LastIndexOf(' ') + 1) + ")";
                     }
                 }
-                HtmlSquareWrite(aw4, fentero);
+                HtmlSquareWrite(htmlfile, fentero);
             }
         }
         void KnightJumpFenteRo()
@@ -222,13 +222,13 @@ namespace TelroTro
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             folder = Path.Combine(folder, @"FenteRo");
 
-            string aw3 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
+            string path = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
 
             folder = Path.Combine(folder, "ExternData");
             folder = Path.Combine(folder, "KenDoe");
-            aw3 = Path.Combine(folder, "hyper7d04x357_N.csv");
+            path = Path.Combine(folder, "hyper7d04x357_N.csv");
 
-            using (StreamReader txtRead = new StreamReader(aw3))
+            using (StreamReader txtRead = new StreamReader(path))
             {
                 // The file holds one 7-dimensional figure of order 4. Each run of values is one
                 // row along the first axis, and rows fill the other six axes in turn.
@@ -298,16 +298,16 @@ namespace TelroTro
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             folder = Path.Combine(folder, @"FenteRo");
 
-            string aw3 = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
+            string path = Path.Combine(folder, Path.Combine(Path.Combine("Outputdir", "html"), "KnightJumpPrimary.html"));
 
             folder = Path.Combine(folder, "ExternData");
             folder = Path.Combine(folder, "KnightJumpCubes");
-            aw3 = Path.Combine(folder, "KnightJumpPrimaries_Cube04.txt");
-            Collection<Hypercube<Numeric<int>, int>> cube = ReadFile(aw3, ref matrix);
+            path = Path.Combine(folder, "KnightJumpPrimaries_Cube04.txt");
+            Collection<Hypercube<Numeric<int>, int>> cube = ReadFile(path, ref matrix);
             for (int i = 0; i < cube.Count; i++)
                 cube[i].kopstring = cube[i].kopstring.Substring(cube[i].kopstring.IndexOf(":") + 1);
-            aw3 = Path.Combine(Path.GetDirectoryName(aw3), "KnightTour_A2+C3.txt");
-            Collection<Hypercube<Numeric<int>, int>> tour = ReadFile(aw3, ref matrix);
+            path = Path.Combine(Path.GetDirectoryName(path), "KnightTour_A2+C3.txt");
+            Collection<Hypercube<Numeric<int>, int>> tour = ReadFile(path, ref matrix);
             fentero = new Collection<Hypercube<Numeric<int>, int>>();
             int Max = 63;
             for (int t = 0; t < tour.Count; t++)
