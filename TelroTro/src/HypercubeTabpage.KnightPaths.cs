@@ -89,26 +89,26 @@ namespace TelroTro
             #endregion
             #region Init
             Collection<int>[] data = new Collection<int>[64];
-            int[] hypercube = new int[] { 0, 0, 0 };
+            int[] cell = new int[] { 0, 0, 0 };
             int[] vector = new int[3];
             int index;
             bool legal;
-            for(hypercube[0] = 0; hypercube[0] < 4; hypercube[0]++)
+            for(cell[0] = 0; cell[0] < 4; cell[0]++)
             {
-                for(hypercube[1] = 0; hypercube[1] < 4; hypercube[1]++)
+                for(cell[1] = 0; cell[1] < 4; cell[1]++)
                 {
-                    for(hypercube[2] = 0; hypercube[2] < 4; hypercube[2]++)
+                    for(cell[2] = 0; cell[2] < 4; cell[2]++)
                     {
                         // Cells are numbered 16*x + 4*y + z, so the 64 indices cover the 4×4×4
                         // cube; for example (1,2,3) is 16 + 8 + 3 = 27.
-                        index = 16 * hypercube[0] + 4 * hypercube[1] + hypercube[2];
+                        index = 16 * cell[0] + 4 * cell[1] + cell[2];
                         data[index] = new Collection<int>();
                         foreach(int[] vect in vectors)
                         {
                             legal = true;
                             for(int i = 0; i < 3; i++)
                             {
-                                vector[i] = hypercube[i] + vect[i];
+                                vector[i] = cell[i] + vect[i];
                                 // A move that leaves the range 0..3 on any axis is dropped, so
                                 // corner cells keep fewer targets than inner cells.
                                 if(vector[i] < 0 || vector[i] > 3) legal = false;
