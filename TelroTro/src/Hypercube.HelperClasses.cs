@@ -372,13 +372,13 @@ namespace TelroTro
             /// Both out values are null whenever the menu name differs; the comparison is exact and
             /// case-sensitive.
             /// </summary>
-            public bool IsMenuItem(string itm, out string asem, out string even)
+            public bool IsMenuItem(string itm, out string asm, out string ev)
             {
                 if (menu == itm)
                 {
-                    asem = assembly; even = evnt; return true;
+                    asm = assembly; ev = evnt; return true;
                 }
-                asem = null; even = null; return false;
+                asm = null; ev = null; return false;
             }
         }
         public static List<UserAssembly> UserAssemblies;
