@@ -11,14 +11,14 @@ namespace PrileVel
     [TypeConverter(typeof(IntegerTypeConverter))]
     public struct Integer
     {
-        static uint thou = 1000000;
+        static uint million = 1000000;
         static uint mask = 4294967295;
 
         bool infinit;
         bool negative;
         bool impossible;
         uint[] ints;
-        static Integer mill = new Integer(thou);
+        static Integer mill = new Integer(million);
 
         static Collection<Integer> Primes = new Collection<Integer>();
         static string Infinit = "Infinit";
@@ -1275,7 +1275,7 @@ namespace PrileVel
         {
             Integer n = this.negative ? -this : this;
             // Only values below one million are printed; larger ones return "?". Callers pass
-            // single chunks of n % thou.
+            // single chunks of n % million.
             if (n < mill)
             {
                 return ((ulong)n).ToString("D" + digs.ToString());
@@ -1358,15 +1358,15 @@ namespace PrileVel
             {
                 return "0";
             }
-            // thou is 1000000, so digs is 6: each base-million chunk is printed as six zero-padded
+            // million is 1000000, so digs is 6: each base-million chunk is printed as six zero-padded
             // digits, and the leading zeros of the top chunk are trimmed later in StrFormat.
-            int digs = thou.ToString().Length - 1;
+            int digs = million.ToString().Length - 1;
             string str = "";
             while (n > 0)
             {
                 // Chunks are peeled from the low end, so each new one is prepended; 1234567 gives
                 // "000001" + "234567" before trimming.
-                str = (n % thou).ToString(digs) + str;
+                str = (n % million).ToString(digs) + str;
                 n = n / mill;
             }
             return (this.negative ? "-" : "") + StrFormat(str);
