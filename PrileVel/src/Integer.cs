@@ -12,7 +12,7 @@ namespace PrileVel
     public struct Integer
     {
         static uint million = 1000000;
-        static uint mask = 4294967295;
+        static uint mask = uint.MaxValue;
 
         bool infinit;
         bool negative;
