@@ -1439,7 +1439,7 @@ namespace PrileVel
                     }
                     str = str.Replace(",", "");
                     ulong x = 0;
-                    ulong g = 1000000;
+                    ulong g = million;
                     int len = g.ToString().Length - 1;
                     // The digits are read in groups of six from the left; the first group takes
                     // the leftover length, so "1234567" reads as 1 and then 234567.
