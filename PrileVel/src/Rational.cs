@@ -75,7 +75,7 @@ namespace PrileVel {
 			Integer no=new Integer(0); 
 			Rational rtn=new Rational((Integer) 1);
 			// The stopping threshold is 1/10^digits, or 1/1000000 while digits is 0.
-			Rational accu=new Rational((Integer) 0,(Integer) 1,digits==0?new Integer(1000000):Integer.Power(new Integer(10),new Integer(digits),new Integer(1)));
+			Rational accu=new Rational((Integer) 0,(Integer) 1,digits==0?Accuracy:Integer.Power(new Integer(10),new Integer(digits),new Integer(1)));
 			Rational increase=new Rational((Integer) 0);
 
 			increase=new Rational((Integer) 1);
@@ -98,7 +98,7 @@ namespace PrileVel {
 			Rational zi=(x-(Integer) 1)/(x+(Integer) 1);
 			Integer teller=new Integer(1);
 			Rational sum=new Rational(0); 
-			Rational accu=new Rational((Integer) 0,(Integer) 1,digits==0?new Integer(1000000):Integer.Power(new Integer(10),new Integer(digits),new Integer(1)));
+			Rational accu=new Rational((Integer) 0,(Integer) 1,digits==0?Accuracy:Integer.Power(new Integer(10),new Integer(digits),new Integer(1)));
 			Rational tikkie=new Rational((Integer) 0);
 
 			tikkie=zi;
