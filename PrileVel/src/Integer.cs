@@ -576,11 +576,11 @@ namespace PrileVel
         /// </summary>
         static ulong div(Integer divd, Integer y)
         {
-            ulong einai = 0;
+            ulong quotient = 0;
             ulong k = 1;
             if (divd == y)
             {
-                einai = 1;
+                quotient = 1;
             }
             else
             {
@@ -594,13 +594,13 @@ namespace PrileVel
                         m = k * y;
                     }
                     k = k >> 1;
-                    einai += k;
+                    quotient += k;
                     m = k * y;
                     divd = divd - m;
                 }
                 while ((divd > 10) && (divd > y));
             }
-            return einai;
+            return quotient;
         }
         public static Integer operator /(Integer x, uint y)
         {
