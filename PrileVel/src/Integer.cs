@@ -1168,23 +1168,23 @@ namespace PrileVel
             else
             {
                 Integer previous = Primes[Primes.Count - 1];
-                bool north = true;
+                bool isPrime = true;
                 do
                 {
-                    north = true;
+                    isPrime = true;
                     previous += 2;
                     Integer n2;
                     // Index 0 (the prime 2) is skipped because the candidates are odd, and trial
                     // division stops once p*p passes the candidate.
-                    for (int i = 0; north && ++i < Primes.Count && Primes[i] * (n2 = Primes[i]) <= previous; )
+                    for (int i = 0; isPrime && ++i < Primes.Count && Primes[i] * (n2 = Primes[i]) <= previous; )
                     {
                         if (previous % n2 == 0)
                         {
-                            north = false;
+                            isPrime = false;
                         }
                     }
                 }
-                while (!north);
+                while (!isPrime);
                 Primes.Add(previous);
                 return previous;
             }
