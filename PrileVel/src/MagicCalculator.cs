@@ -8,10 +8,10 @@ namespace PrileVel
     {
         private static CheckBox Ana = null;
         private static CheckBox[] ana = new CheckBox[4];
-        private static TextBox[] tb1 = new TextBox[4];
-        private static TextBox[] tb2 = new TextBox[4];
-        private static TextBox[] tb3 = new TextBox[4];
-        private static TextBox[] tb4 = new TextBox[4];
+        private static TextBox[] xBoxes = new TextBox[4];
+        private static TextBox[] yBoxes = new TextBox[4];
+        private static TextBox[] zBoxes = new TextBox[4];
+        private static TextBox[] resultBoxes = new TextBox[4];
         private static TextBox[] dgs = new TextBox[4];
 
         private MagicCalculator()
@@ -152,17 +152,17 @@ namespace PrileVel
         /// </summary>
         public static void MagicCalculate(int idx, TextBox[] tb, CheckBox cb)
         {
-            if (idx < 0 || idx >= tb1.Length)
+            if (idx < 0 || idx >= xBoxes.Length)
             {
                 // Rejected indices leave all panels unchanged.
-                MessageBox.Show("only calculators 0 .. " + (tb1.Length - 1) + " allowed ");
+                MessageBox.Show("only calculators 0 .. " + (xBoxes.Length - 1) + " allowed ");
                 return;
             }
 
-            tb1[idx] = tb[0];
-            tb2[idx] = tb[1];
-            tb3[idx] = tb[2];
-            tb4[idx] = tb[3];
+            xBoxes[idx] = tb[0];
+            yBoxes[idx] = tb[1];
+            zBoxes[idx] = tb[2];
+            resultBoxes[idx] = tb[3];
             dgs[idx] = tb[4];
             ana[idx] = cb;
         }
@@ -179,24 +179,24 @@ namespace PrileVel
                 // empty text throws on the index access.
                 if (mode == 'x')
                 {
-                    if (tb1[idx].Text[0] >= '0' && tb1[idx].Text[0] <= '9')
-                        tb1[idx].Text = "-" + tb1[idx].Text;
-                    else if (tb1[idx].Text[0] == '-')
-                        tb1[idx].Text = tb1[idx].Text.Substring(1);
+                    if (xBoxes[idx].Text[0] >= '0' && xBoxes[idx].Text[0] <= '9')
+                        xBoxes[idx].Text = "-" + xBoxes[idx].Text;
+                    else if (xBoxes[idx].Text[0] == '-')
+                        xBoxes[idx].Text = xBoxes[idx].Text.Substring(1);
                 }
                 else if (mode == 'y')
                 {
-                    if (tb2[idx].Text[0] >= '0' && tb2[idx].Text[0] <= '9')
-                        tb2[idx].Text = "-" + tb2[idx].Text;
-                    else if (tb2[idx].Text[0] == '-')
-                        tb2[idx].Text = tb2[idx].Text.Substring(1);
+                    if (yBoxes[idx].Text[0] >= '0' && yBoxes[idx].Text[0] <= '9')
+                        yBoxes[idx].Text = "-" + yBoxes[idx].Text;
+                    else if (yBoxes[idx].Text[0] == '-')
+                        yBoxes[idx].Text = yBoxes[idx].Text.Substring(1);
                 }
                 else if (mode == 'z')
                 {
-                    if (tb3[idx].Text[0] >= '0' && tb3[idx].Text[0] <= '9')
-                        tb3[idx].Text = "-" + tb3[idx].Text;
-                    else if (tb3[idx].Text[0] == '-')
-                        tb3[idx].Text = tb3[idx].Text.Substring(1);
+                    if (zBoxes[idx].Text[0] >= '0' && zBoxes[idx].Text[0] <= '9')
+                        zBoxes[idx].Text = "-" + zBoxes[idx].Text;
+                    else if (zBoxes[idx].Text[0] == '-')
+                        zBoxes[idx].Text = zBoxes[idx].Text.Substring(1);
                 }
             }
             else if (txt == ".")
@@ -204,52 +204,52 @@ namespace PrileVel
                 // A second decimal point is never appended.
                 if (mode == 'x')
                 {
-                    if (tb1[idx].Text.IndexOf(".") < 0)
-                        tb1[idx].Text += txt;
+                    if (xBoxes[idx].Text.IndexOf(".") < 0)
+                        xBoxes[idx].Text += txt;
                 }
                 else if (mode == 'y')
                 {
-                    if (tb2[idx].Text.IndexOf(".") < 0)
-                        tb2[idx].Text += txt;
+                    if (yBoxes[idx].Text.IndexOf(".") < 0)
+                        yBoxes[idx].Text += txt;
                 }
                 else if (mode == 'z')
                 {
-                    if (tb3[idx].Text.IndexOf(".") < 0)
-                        tb3[idx].Text += txt;
+                    if (zBoxes[idx].Text.IndexOf(".") < 0)
+                        zBoxes[idx].Text += txt;
                 }
             }
             else if (txt == "clr")
             {
                 if (mode == 'x')
-                    tb1[idx].Text = "0";
+                    xBoxes[idx].Text = "0";
                 else if (mode == 'y')
-                    tb2[idx].Text = "0";
+                    yBoxes[idx].Text = "0";
                 else if (mode == 'z')
-                    tb3[idx].Text = "0";
+                    zBoxes[idx].Text = "0";
             }
             else
             {
                 // A lone "0" is replaced rather than extended, so typing 5 gives "5" and not "05".
                 if (mode == 'x')
                 {
-                    if (tb1[idx].Text == "0")
-                        tb1[idx].Text = txt;
+                    if (xBoxes[idx].Text == "0")
+                        xBoxes[idx].Text = txt;
                     else
-                        tb1[idx].Text += txt;
+                        xBoxes[idx].Text += txt;
                 }
                 else if (mode == 'y')
                 {
-                    if (tb2[idx].Text == "0")
-                        tb2[idx].Text = txt;
+                    if (yBoxes[idx].Text == "0")
+                        yBoxes[idx].Text = txt;
                     else
-                        tb2[idx].Text += txt;
+                        yBoxes[idx].Text += txt;
                 }
                 else if (mode == 'z')
                 {
-                    if (tb3[idx].Text == "0")
-                        tb3[idx].Text = txt;
+                    if (zBoxes[idx].Text == "0")
+                        zBoxes[idx].Text = txt;
                     else
-                        tb3[idx].Text += txt;
+                        zBoxes[idx].Text += txt;
                 }
             }
         }
@@ -270,31 +270,31 @@ namespace PrileVel
                 {
                     case "R to x":
                         // The "R to" cases copy the result box into an input box.
-                        tb1[idx].Text = tb4[idx].Text; break;
+                        xBoxes[idx].Text = resultBoxes[idx].Text; break;
                     case "R to y":
-                        tb2[idx].Text = tb4[idx].Text; break;
+                        yBoxes[idx].Text = resultBoxes[idx].Text; break;
                     case "R to z":
-                        tb3[idx].Text = tb4[idx].Text; break;
+                        zBoxes[idx].Text = resultBoxes[idx].Text; break;
                     case "x swap y":
                         // resuld is reused as a swap buffer; these cases never write the result
                         // box.
-                        resuld = tb1[idx].Text;
-                        tb1[idx].Text = tb2[idx].Text;
-                        tb2[idx].Text = resuld;
+                        resuld = xBoxes[idx].Text;
+                        xBoxes[idx].Text = yBoxes[idx].Text;
+                        yBoxes[idx].Text = resuld;
                         break;
                     case "x swap z":
-                        resuld = tb1[idx].Text;
-                        tb1[idx].Text = tb3[idx].Text;
-                        tb3[idx].Text = resuld;
+                        resuld = xBoxes[idx].Text;
+                        xBoxes[idx].Text = zBoxes[idx].Text;
+                        zBoxes[idx].Text = resuld;
                         break;
                     case "y swap z":
-                        resuld = tb2[idx].Text;
-                        tb2[idx].Text = tb3[idx].Text;
-                        tb3[idx].Text = resuld;
+                        resuld = yBoxes[idx].Text;
+                        yBoxes[idx].Text = zBoxes[idx].Text;
+                        zBoxes[idx].Text = resuld;
                         break;
                     case "Factorize":
                         {
-                            Integer n = new Integer(tb1[idx].Text);
+                            Integer n = new Integer(xBoxes[idx].Text);
                             // Each factor is written as " base^exp", e.g. 360 gives " 2^3 3^2
                             // 5^1"; factors for which Integer.Factor returns false are left out.
                             Integer.Factorize(n, out Collection<Integer.factor> col);
@@ -305,7 +305,7 @@ namespace PrileVel
                                     resuld += " " + bas.ToString() + '^' + exp.ToString();
                                 }
                             }
-                            tb4[idx].Text = resuld;
+                            resultBoxes[idx].Text = resuld;
                         }
                         break;
                     default:
@@ -321,13 +321,13 @@ namespace PrileVel
                             // The overloads are tried in this order and the first one that knows
                             // oper wins, so an operator name must belong to only one overload. An
                             // unknown operator leaves an empty result.
-                            if (MagicCalculate(tb1[idx].Text, oper, out Rational res))
+                            if (MagicCalculate(xBoxes[idx].Text, oper, out Rational res))
                             {
                                 // A digits value of 0 selects the plain ToString form.
                                 resuld = digits == 0 ? res.ToString() : res.ToString(digits);
                             }
                             else
-                            if (MagicCalculate(tb1[idx].Text, tb2[idx].Text, oper, out res))
+                            if (MagicCalculate(xBoxes[idx].Text, yBoxes[idx].Text, oper, out res))
                             {
                                 if (Rational.Display != null)
                                     resuld = Rational.Display.Text + ( digits == 0 ? res.ToString() : res.ToString(digits) );
@@ -335,21 +335,21 @@ namespace PrileVel
                                     resuld = digits == 0 ? res.ToString() : res.ToString(digits);
                             }
                             else
-                            if (MagicCalculate(tb1[idx].Text, oper, out Integer ires))
+                            if (MagicCalculate(xBoxes[idx].Text, oper, out Integer ires))
                             {
                                 resuld = ires.ToString();
                             }
                             else
-                            if (MagicCalculate(tb1[idx].Text, tb2[idx].Text, oper, out ires))
+                            if (MagicCalculate(xBoxes[idx].Text, yBoxes[idx].Text, oper, out ires))
                             {
                                 resuld = ires.ToString();
                             }
                             else
-                            if (MagicCalculate(tb1[idx].Text, tb2[idx].Text, tb3[idx].Text, oper, out ires))
+                            if (MagicCalculate(xBoxes[idx].Text, yBoxes[idx].Text, zBoxes[idx].Text, oper, out ires))
                             {
                                 resuld = ires.ToString();
                             }
-                            tb4[idx].Text = resuld;
+                            resultBoxes[idx].Text = resuld;
                         }
                         break;
                 }
@@ -357,7 +357,7 @@ namespace PrileVel
             catch (System.Exception e)
             {
                 // Every error of the arithmetic or of a mistyped box is shown in the result box.
-                tb4[idx].Text = e.Message;
+                resultBoxes[idx].Text = e.Message;
             }
             // Runs after the catch as well.
             Cursor.Current = Cursors.Arrow;
