@@ -753,7 +753,7 @@ namespace PrileVel
             }
             else
             {
-                return Pow(x, (long)y, 1);
+                return Pow(x, y, 1);
             }
         }
         public static Integer Power(Integer x, Integer nom, Integer denom)

@@ -244,9 +244,9 @@ namespace PrileVel {
 		}
 
 		public static Rational operator <<(Rational x,int n)	{
-			Integer ix=(Integer) x.Ipart;
-			Integer dx=(Integer) x.Dpart;
-			Integer nx=(Integer) x.Npart;
+			Integer ix=x.Ipart;
+			Integer dx=x.Dpart;
+			Integer nx=x.Npart;
 
 			ix=ix*dx+nx;
 			// Shifting the improper numerator left multiplies the value by 2^n, e.g. 3/4 << 1
@@ -254,9 +254,9 @@ namespace PrileVel {
 			return new Rational(x.negative,ix<<n,x.Dpart);
 		}
 		public static Rational operator >>(Rational x,int n)	{
-			Integer ix=(Integer) x.Ipart;
-			Integer dx=(Integer) x.Dpart;
-			Integer nx=(Integer) x.Npart;
+			Integer ix=x.Ipart;
+			Integer dx=x.Dpart;
+			Integer nx=x.Npart;
 
 			ix=ix*dx+nx;
 			// Shifting the denominator divides the value by 2^n.
@@ -285,8 +285,8 @@ namespace PrileVel {
 			if (x.negative)
 				return y-(-x);
 
-			Integer d=(Integer) y.Dpart*((Integer) x.Ipart*(Integer) x.Dpart+(Integer) x.Npart)+(Integer) x.Dpart * ((Integer) y.Ipart * (Integer) y.Dpart+(Integer) y.Npart);
-			Integer e=(Integer) x.Dpart * (Integer) y.Dpart;
+			Integer d=y.Dpart*(x.Ipart*x.Dpart+x.Npart)+x.Dpart * (y.Ipart * y.Dpart+y.Npart);
+			Integer e=x.Dpart * y.Dpart;
 			return new Rational(new Integer(0),d,e);
 		}
 		
@@ -302,51 +302,51 @@ namespace PrileVel {
 			if (+x < +y)
 				return -(y-x);
 
-			Integer d=(Integer) y.Dpart * ((Integer) x.Ipart * (Integer) x.Dpart+(Integer) x.Npart);
+			Integer d=y.Dpart * (x.Ipart * x.Dpart+x.Npart);
 			if (x.negative)
-				d+=(Integer) x.Dpart * ((Integer) y.Ipart * (Integer) y.Dpart+(Integer) y.Npart);
+				d+=x.Dpart * (y.Ipart * y.Dpart+y.Npart);
 			else
-				d-=(Integer) x.Dpart * ((Integer) y.Ipart * (Integer) y.Dpart+(Integer) y.Npart);
-			Integer e=(Integer) x.Dpart*(Integer) y.Dpart;
+				d-=x.Dpart * (y.Ipart * y.Dpart+y.Npart);
+			Integer e=x.Dpart*y.Dpart;
 
 			Rational rtn=new Rational(x.negative,d,e);
 			return rtn;
 		}
 
 		public static Rational operator *(Rational x,Rational y) {
-			Integer d=((Integer) x.Ipart * (Integer) x.Dpart + (Integer) x.Npart) * ((Integer) y.Ipart * (Integer) y.Dpart + (Integer) y.Npart);
-			Integer e=(Integer) x.Dpart * (Integer) y.Dpart;
+			Integer d=(x.Ipart * x.Dpart + x.Npart) * (y.Ipart * y.Dpart + y.Npart);
+			Integer e=x.Dpart * y.Dpart;
 			return new Rational(x.negative!=y.negative,d,e);
 		}
 
 		public static Rational operator /(Rational x,Rational y)
 		{
-			Integer c=(Integer) y.Dpart * ((Integer) x.Ipart * (Integer) x.Dpart+(Integer) x.Npart);
-			Integer d=(Integer) x.Dpart * ((Integer) y.Ipart * (Integer) y.Dpart+(Integer) y.Npart);
+			Integer c=y.Dpart * (x.Ipart * x.Dpart+x.Npart);
+			Integer d=x.Dpart * (y.Ipart * y.Dpart+y.Npart);
 			return new Rational(x.negative!=y.negative,c,d);
 		}
 
 		public static Rational operator *(Rational x,Integer y) {
-			Integer e=(Integer)x.Dpart*(Integer)x.Ipart+(Integer)x.Npart;
+			Integer e=x.Dpart*x.Ipart+x.Npart;
 			if(x.negative) e=-e;
 			return new Rational(new Integer(0),y*e,x.Dpart);
 		}
 		public static Rational operator *(Integer y,Rational x) {
-			Integer e=(Integer)x.Dpart*(Integer)x.Ipart+(Integer)x.Npart;
+			Integer e=x.Dpart*x.Ipart+x.Npart;
 			if(x.negative) e=-e;
 			return new Rational(new Integer(0),y*e,x.Dpart);
 		}
 		public static Rational operator /(Rational x,Integer y) {
-			Integer e=(Integer)x.Dpart*(Integer)x.Ipart+(Integer)x.Npart;
+			Integer e=x.Dpart*x.Ipart+x.Npart;
 			if(x.negative) e=-e;
 			return new Rational(new Integer(0),e,y*x.Dpart);
 		}
 		public static Rational operator /(Integer y,Rational x) {
 			// Reciprocal: the improper numerator of x becomes the denominator, e.g. 1/(1 1/2) =
 			// 2/3.
-			Integer e=(Integer)x.Dpart;
+			Integer e=x.Dpart;
 			if(x.negative) e=-e;
-			return new Rational(new Integer(0),y*e,x.Dpart*(Integer)x.Ipart+(Integer)x.Npart);
+			return new Rational(new Integer(0),y*e,x.Dpart*x.Ipart+x.Npart);
 		}
 
 		private static Rational floor(Rational x) {
@@ -380,8 +380,8 @@ namespace PrileVel {
 			if (xx.negative!=yy.negative)
 				return false;
 			// Cross-multiplication compares a/b with c/d as a*d and c*b without dividing.
-			Integer x=(Integer) yy.Dpart*((Integer) xx.Ipart*(Integer) xx.Dpart+(Integer) xx.Npart);
-			Integer y=(Integer) xx.Dpart * ((Integer) yy.Ipart * (Integer) yy.Dpart+(Integer) yy.Npart);
+			Integer x=yy.Dpart*(xx.Ipart*xx.Dpart+xx.Npart);
+			Integer y=xx.Dpart * (yy.Ipart * yy.Dpart+yy.Npart);
 			return x==y;
 		}
 		
@@ -422,8 +422,8 @@ namespace PrileVel {
 		public static bool operator <(Rational xx,Rational yy) {
 			if (xx.negative!=yy.negative)
 				return xx.negative;
-			Integer x=(Integer) yy.Dpart*((Integer) xx.Ipart*(Integer) xx.Dpart+(Integer) xx.Npart);
-			Integer y=(Integer) xx.Dpart * ((Integer) yy.Ipart * (Integer) yy.Dpart+(Integer) yy.Npart);
+			Integer x=yy.Dpart*(xx.Ipart*xx.Dpart+xx.Npart);
+			Integer y=xx.Dpart * (yy.Ipart * yy.Dpart+yy.Npart);
 			return xx.negative?y<x:x<y;
 		}
 
@@ -440,19 +440,19 @@ namespace PrileVel {
 		public static Rational operator ++(Rational x) {
 			// For a value between -1 and 0, adding 1 gives 1 - |x|, e.g. -1/3 becomes 2/3.
 			if (x.Ipart==0 && x.negative)
-				return new Rational(false,(Integer) x.Ipart,(Integer) x.Dpart-(Integer) x.Npart,x.Dpart);
+				return new Rational(false,x.Ipart,x.Dpart-x.Npart,x.Dpart);
 			if (x.negative)
-				return -new Rational((Integer) (--x.Ipart),(Integer) x.Npart,(Integer) x.Dpart);
-			return new Rational((Integer) (++x.Ipart),(Integer) x.Npart,(Integer) x.Dpart);
+				return -new Rational(--x.Ipart,x.Npart,x.Dpart);
+			return new Rational(++x.Ipart,x.Npart,x.Dpart);
 		}
 
 		public static Rational operator --(Rational x) {
 			// For a value between 0 and 1, subtracting 1 gives -(1 - x), e.g. 1/4 becomes -3/4.
 			if (x.Ipart==0 && !x.negative)
-				return new Rational(true,(Integer) x.Ipart,(Integer) x.Dpart-(Integer) x.Npart,x.Dpart);
+				return new Rational(true,x.Ipart,x.Dpart-x.Npart,x.Dpart);
 			if (x.negative)
-				return -new Rational((Integer) (++x.Ipart),(Integer) x.Npart,(Integer) x.Dpart);
-			return new Rational((Integer) (--x.Ipart),(Integer) x.Npart,(Integer) x.Dpart);
+				return -new Rational(++x.Ipart,x.Npart,x.Dpart);
+			return new Rational(--x.Ipart,x.Npart,x.Dpart);
 		}
 
 		/// <summary>
@@ -721,7 +721,7 @@ namespace PrileVel {
 			for (int k=0; k<vec.Length; k++)
 				n[k]=vec[k]*d;
 			for (int k=0; k<vec.Length; k++)
-				rtn[k]=(Integer) (n[k].Ipart*n[k].Dpart+n[k].Npart)*(n[k].negative?-1:1);
+				rtn[k]=(n[k].Ipart*n[k].Dpart+n[k].Npart)*(n[k].negative?-1:1);
 			denom=d;
 			return rtn;
 		}
