@@ -20,8 +20,7 @@ namespace PrileVel
             CultureInfo culture, object val)
         {
             // Parsing errors come from the Integer constructor and are passed on unchanged.
-            Integer vect = new Integer((String)val);
-            return vect;
+            return new Integer((String)val);
         }
     }
 }

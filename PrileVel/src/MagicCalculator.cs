@@ -137,8 +137,7 @@ namespace PrileVel
                     {
                         // Reads the check box of the panel picked by the last public
                         // MagicCalculate(int, string) call, so that call must set Ana first.
-                        bool ana = Ana.Checked;
-                        res = Integer.MagicSum(int.Parse(op1), int.Parse(op2), int.Parse(op3), ana);
+                        res = Integer.MagicSum(int.Parse(op1), int.Parse(op2), int.Parse(op3), Ana.Checked);
                         return true;
                     }
             }

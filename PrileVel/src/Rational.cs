@@ -8,8 +8,7 @@ namespace PrileVel {
 		}
 
 		public override object ConvertFrom(ITypeDescriptorContext context,System.Globalization.CultureInfo culture,object val) {
-			Rational rtn=new Rational((string) val);
-			return rtn;
+			return new Rational((string) val);
 		}
 	}
 
@@ -31,8 +30,7 @@ namespace PrileVel {
 			// Rebuilds the improper numerator from the mixed form, e.g. 2 1/3 gives 3*2+1 = 7; the
 			// sign of x goes with it into the power.
 			Integer e=x.Dpart*x.Ipart+x.Npart;
-			Rational rtn=new Rational(new Integer(0),Integer.Power(x.negative?-e:e,n,new Integer(1)),Integer.Power(x.Dpart,n,new Integer(1)));
-			return rtn;
+			return new Rational(new Integer(0),Integer.Power(x.negative?-e:e,n,new Integer(1)),Integer.Power(x.Dpart,n,new Integer(1)));
 		}
 
 		public static Rational Root(Rational x,Rational n) {
@@ -202,8 +200,7 @@ namespace PrileVel {
 			return rtn;
 		}
 		public string ToString(int digs) {
-			string macr="F"+digs.ToString();
-			return ((double) this).ToString(macr);
+			return ((double) this).ToString("F"+digs.ToString());
 		}
 
 		public static Rational Bernoulli(int n) {
@@ -309,8 +306,7 @@ namespace PrileVel {
 				d-=x.Dpart * (y.Ipart * y.Dpart+y.Npart);
 			Integer e=x.Dpart*y.Dpart;
 
-			Rational rtn=new Rational(x.negative,d,e);
-			return rtn;
+			return new Rational(x.negative,d,e);
 		}
 
 		public static Rational operator *(Rational x,Rational y) {
@@ -586,8 +582,7 @@ namespace PrileVel {
 		}
 
 		public override bool Equals(object o) {
-			Rational x=(Rational) o;
-			return this==x;
+			return this==(Rational) o;
 		}
 
 		public override int GetHashCode() {
