@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using PrileVel;
 using Xunit;
 
-/// <summary>The calculator's results on good and mistyped input (issue 10), through MagicCalculator as the calculator panel registers and calls it.</summary>
+/// <summary>The calculator's results on good and mistyped input, through MagicCalculator as the calculator panel registers and calls it.</summary>
 public class CalculatorTests
 {
     readonly TextBox[] boxes = { new TextBox(), new TextBox(), new TextBox(), new TextBox(), new TextBox() };

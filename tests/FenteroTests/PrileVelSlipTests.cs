@@ -2,7 +2,7 @@ using System.Reflection;
 using PrileVel;
 using Xunit;
 
-/// <summary>The arithmetic rules that the calculator, the sums and the knight jumps rest on (issue 7).</summary>
+/// <summary>The arithmetic rules that the calculator, the sums and the knight jumps rest on.</summary>
 public class PrileVelSlipTests
 {
     static Integer I(string s) => new Integer(s);
