@@ -12,8 +12,8 @@ namespace TelroTro.StartSpreadSheet
     {
         public static string Program(string name)
         {
-            string dzDocuments = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string xmlFile = Path.Combine(dzDocuments, Path.Combine("FenteRo", Path.Combine("SpreadSheets", "ProgramList.xml")));
+            string documents = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            string xmlFile = Path.Combine(documents, Path.Combine("FenteRo", Path.Combine("SpreadSheets", "ProgramList.xml")));
             if (!File.Exists(xmlFile))
             {
                 MessageBox.Show(xmlFile + " niet gevonden ", "StartSpreadSheet.Program");
@@ -51,8 +51,8 @@ namespace TelroTro.StartSpreadSheet
             }
             string cd = Directory.GetCurrentDirectory();
            
-            string dzDocuments = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            string spreadSheetDir = Path.Combine(dzDocuments, Path.Combine("FenteRo" , "SpreadSheets"));
+            string documents = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            string spreadSheetDir = Path.Combine(documents, Path.Combine("FenteRo" , "SpreadSheets"));
             // The process working directory is shared by all threads, so this change is briefly
             // visible to the rest of the program until it is restored below.
             Directory.SetCurrentDirectory(spreadSheetDir );
