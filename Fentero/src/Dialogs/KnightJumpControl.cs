@@ -76,16 +76,16 @@ namespace Fentero.Dialogs
 			&& int.TryParse(OrderControl.Text,out order)))
 			{
 				matrix=new int [dim+1][];
-				bool flag=true;
+				bool allNumbers=true;
 				for(int i=0;i<=dim;i++)
 				{
 					matrix[i]=new int[dim];
 					for(int j=0;j<dim;j++)
 					{
-						flag&=int.TryParse(pan2.Controls[i*dim+j].Text,out matrix[i][j]);
+						allNumbers&=int.TryParse(pan2.Controls[i*dim+j].Text,out matrix[i][j]);
 					}
 				}
-				return flag;
+				return allNumbers;
 			}
 			// Out parameters must be assigned on every path, so a parse failure yields zeros and a
 			// null matrix.
@@ -110,7 +110,7 @@ namespace Fentero.Dialogs
 			switch(((Button)sender).Text)
 			{
 				case "Check":
-					bool flag=true;
+					bool allNumbers=true;
 					// The first dim boxes in pan2 form the position vector and the next dim*dim
 					// boxes form the matrix, row i starting at index dim+i*dim.
 					int [] vec=new int[dim];
@@ -121,16 +121,16 @@ namespace Fentero.Dialogs
 					}
 					for(int i=0;i<dim;i++)
 					{
-						flag&=int.TryParse(pan2.Controls[i].Text,out vec[i]);
+						allNumbers&=int.TryParse(pan2.Controls[i].Text,out vec[i]);
 					} 
 					for(int i=0;i<dim;i++)
 					{
 						for(int j=0;j<dim;j++)
 						{
-							flag&=int.TryParse(pan2.Controls[dim+i*dim+j].Text,out matrix[i][j]);
+							allNumbers&=int.TryParse(pan2.Controls[dim+i*dim+j].Text,out matrix[i][j]);
 						}
 					}
-					if(flag)
+					if(allNumbers)
 					{
 						ColVector diag=new ColVector(dim);
 						DimMatrix get=new DimMatrix(dim,matrix);

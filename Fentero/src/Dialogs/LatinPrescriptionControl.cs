@@ -73,16 +73,16 @@ namespace Fentero.Dialogs
 			&& int.TryParse(OrderControl.Text,out order)))
 			{
 				matrix=new int [dim][];
-				bool flag=true;
+				bool allNumbers=true;
 				for(int i=0;i<dim;i++)
 				{
 					matrix[i]=new int[dim+1];
 					for(int j=0;j<=dim;j++)
 					{
-						flag&=int.TryParse(pan2.Controls[j*dim+i].Text,out matrix[i][j]);
+						allNumbers&=int.TryParse(pan2.Controls[j*dim+i].Text,out matrix[i][j]);
 					}
 				}
-				return flag;
+				return allNumbers;
 			}
 			dim=order=0;
 			matrix=null;

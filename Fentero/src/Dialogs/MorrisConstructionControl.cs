@@ -73,16 +73,16 @@ namespace Fentero.Dialogs
 			&& int.TryParse(OrderControl.Text,out order)))
 			{
 				matrix=new int [order][];
-				bool flag=true;
+				bool allNumbers=true;
 				for(int i=0;i<order;i++)
 				{
 					matrix[i]=new int[2];
 					for(int j=0;j<2;j++)
 					{
-						flag&=int.TryParse(pan2.Controls[i*2+j].Text,out matrix[i][j]);
+						allNumbers&=int.TryParse(pan2.Controls[i*2+j].Text,out matrix[i][j]);
 					}
 				}
-				return flag;
+				return allNumbers;
 			}
 			dim=order=0;
 			matrix=null;
