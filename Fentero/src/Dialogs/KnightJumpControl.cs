@@ -132,9 +132,9 @@ namespace Fentero.Dialogs
 					}
 					if(allNumbers)
 					{
-						ColVector diag=new ColVector(dim);
-						DimMatrix get=new DimMatrix(dim,matrix);
-						string str="Matrix "+get.Determinant().ToString()+"\r\n";
+						ColVector savedRow=new ColVector(dim);
+						DimMatrix dimMatrix=new DimMatrix(dim,matrix);
+						string str="Matrix "+dimMatrix.Determinant().ToString()+"\r\n";
 						// There are 3^dim step vectors with components in {-1,0,1}. Starting at
 						// the middle index (ran+1)/2 visits only one of each pair v and -v. With
 						// dim 2, ran is 9 and ran2 is 5, so k runs 5..8, giving 4 columns in
@@ -156,23 +156,23 @@ namespace Fentero.Dialogs
 							}
 							ColVector col=new ColVector(dim,index);
 							// Cramer-style test: row i is swapped for the step vector, the
-							// determinant is taken, then row i is put back from diag. The matrix
-							// therefore ends unchanged, which the later get.Determinant() call
+							// determinant is taken, then row i is put back from savedRow. The matrix
+							// therefore ends unchanged, which the later dimMatrix.Determinant() call
 							// relies on.
 							for(int i=0;i<dim;i++)
 							{
 								for(int j=0;j<dim;j++)
 								{
-									diag.Vector[j]=get.Matrix[i][j];
+									savedRow.Vector[j]=dimMatrix.Matrix[i][j];
 								}
 								for(int j=0;j<dim;j++)
 								{
-									get.Matrix[i][j]=col.Vector[j];
+									dimMatrix.Matrix[i][j]=col.Vector[j];
 								}
-								jumpcheck[i,k-ran2]=get.Determinant();
+								jumpcheck[i,k-ran2]=dimMatrix.Determinant();
 								for(int j=0;j<dim;j++)
 								{
-									get.Matrix[i][j]=diag.Vector[j];
+									dimMatrix.Matrix[i][j]=savedRow.Vector[j];
 								}
 							}
 						}
@@ -209,8 +209,8 @@ namespace Fentero.Dialogs
 						str+="GCDLIST\r\n";
 						// This line shows the GCD of the order with the unmodified matrix's
 						// determinant, for comparison with the listed values.
-						str+="\t GCD("+order.ToString()+","+get.Determinant().ToString()+") = "+
-						Integer.GCD((Integer)order,get.Determinant().integer()).ToString()+"\r\n";
+						str+="\t GCD("+order.ToString()+","+dimMatrix.Determinant().ToString()+") = "+
+						Integer.GCD((Integer)order,dimMatrix.Determinant().integer()).ToString()+"\r\n";
 						for(int i=0;i<gcdlist.Count;i++)
 						{
 							str+=gcdlist[i].ToString()+"\r\n";
