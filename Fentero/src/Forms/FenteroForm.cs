@@ -28,12 +28,12 @@ namespace Fentero.Forms
 		void UserMenuItems(object sender, EventArgs e)
 		{
 			string itm=((ToolStripMenuItem)sender).Name;
-			string even;
+			string ev;
 			if(userassemblies!=null)
 			foreach(MenuHulp.UserAssembly item in userassemblies)
 			{
 				string asm ;
-				if(item.IsMenuItem(itm,out asm, out even))
+				if(item.IsMenuItem(itm,out asm, out ev))
 				{
 					try
 					{
@@ -42,7 +42,7 @@ namespace Fentero.Forms
 						// method is invoked with no arguments.
 						ObjectHandle oh = Activator.CreateInstance(asm.Replace("./","").Replace(".dll",""),"User");
 						object usr = oh.Unwrap();
-						MethodInfo mi=usr.GetType().GetMethod(even);
+						MethodInfo mi=usr.GetType().GetMethod(ev);
 						mi.Invoke(usr,null);
 					}
 					catch(Exception ex)

@@ -24,16 +24,16 @@ namespace Fentero.Forms
 				assembly=asm;
 				evnt=ev;
 			}
-			public bool IsMenuItem(string itm, out string asem, out string even)
+			public bool IsMenuItem(string itm, out string asm, out string ev)
 			{
 				if(menu==itm)
 				{
-					asem=assembly;
-					even=evnt;
+					asm=assembly;
+					ev=evnt;
 					return true;
 				}
-				asem=null;
-				even=null;
+				asm=null;
+				ev=null;
 				return false;
 			}
 		}
