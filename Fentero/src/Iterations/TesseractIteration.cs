@@ -95,8 +95,8 @@ namespace Fentero.Iterations{
 					for(int j=0; j<order; j++) ints[i][j]=new int[order];
 				}
 			}
-			public cube(cube sq){
-				order = sq.order;
+			public cube(cube cb){
+				order = cb.order;
 				ints = new int[order][][];
 				for(int i=0; i<order; i++){
 					ints[i]=new int[order][];
@@ -105,7 +105,7 @@ namespace Fentero.Iterations{
 				for(int i=0; i<order; i++){
 					for(int j=0; j<order; j++){
 						for(int k=0; k<order; k++){
-							ints[i][j][k]=sq.ints[i][j][k];
+							ints[i][j][k]=cb.ints[i][j][k];
 						}
 					}
 				}
@@ -154,8 +154,8 @@ namespace Fentero.Iterations{
 					}
 				}
 			}
-			public tesseract(tesseract sq){
-				order = sq.order;
+			public tesseract(tesseract ts){
+				order = ts.order;
 				ints = new int[order][][][];
 				for(int i = 0; i<order; i++){
 					ints[i]=new int[order][][];
@@ -168,7 +168,7 @@ namespace Fentero.Iterations{
 					for(int j=0; j<order; j++){
 						for(int k=0; k<order; k++){
 							for(int l=0; l<order; l++){
-								ints[i][j][k][l]=sq.ints[i][j][k][l];
+								ints[i][j][k][l]=ts.ints[i][j][k][l];
 							}
 						}
 					}
@@ -179,14 +179,14 @@ namespace Fentero.Iterations{
 			/// with every bit inverted, so cell [3-i][3-j][3-k][3-l] is 1 minus cell [i][j][k][l].
 			/// The fixed index 3 assumes order 4.
 			/// </summary>
-			public bool test(cube[] sq){
-				if(sq.Length == 2){
+			public bool test(cube[] cbs){
+				if(cbs.Length == 2){
 					for(int i =0; i<2; i++){
 						for(int j = 0; j<order; j++){
 							for(int k = 0; k<order; k++){
 								for(int l = 0; l<order; l++){
-									ints[i][j][k][l] = sq[i].ints[j][k][l];
-									ints[3-i][3-j][3-k][3-l]=1-sq[i].ints[j][k][l];
+									ints[i][j][k][l] = cbs[i].ints[j][k][l];
+									ints[3-i][3-j][3-k][3-l]=1-cbs[i].ints[j][k][l];
 								}
 							}
 						}
@@ -197,7 +197,7 @@ namespace Fentero.Iterations{
 						for(int j = 0; j<order; j++){
 							for(int k = 0; k<order; k++){
 								for(int l = 0; l<order; l++){
-									ints[i][j][k][l] = sq[i].ints[j][k][l];
+									ints[i][j][k][l] = cbs[i].ints[j][k][l];
 								}
 							}
 						}
