@@ -2,7 +2,7 @@ using System;
 namespace Fentero.FileDescriptions
 {
 	/// <summary>
-	/// The data folder (lp) and the folder of the cube files (cv).
+	/// The images folder (lp) and the folder of the cube files (cv).
 	/// </summary>
 	static class FilePath
 	{

@@ -47,7 +47,7 @@ namespace Fentero.FileDescriptions
 		{
 			get { return Folder; }
 		}
-		public string DataFolder
+		public string ImagesFolder
 		{
 			get { return Path.Combine(Folder,Value("Images")); }
 		}

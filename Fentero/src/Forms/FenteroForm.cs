@@ -88,10 +88,10 @@ namespace Fentero.Forms
 				doc.SetFonts(setupmgr.FontFile);
 			}
 			hypercube.ImagePath=setupmgr.DataFilePath;
-			FilePath.lp=setupmgr.DataFolder;
-			// The hypercube folder is derived by replacing "images" with "fentero" in the data
+			FilePath.lp=setupmgr.ImagesFolder;
+			// The hypercube folder is derived by replacing "images" with "fentero" in the images
 			// folder path.
-			FilePath.cv=setupmgr.DataFolder.Replace("images","fentero");
+			FilePath.cv=setupmgr.ImagesFolder.Replace("images","fentero");
 			LoadUserTools();
 			CustomMenus.MenuLoad(menuBarLang,"./MenuItems.xml");
 /***
