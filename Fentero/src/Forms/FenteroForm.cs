@@ -503,11 +503,11 @@ namespace Fentero.Forms
 		{
 			// These are CustomMenus callbacks bound by name from MenuItems.xml; they must remain
 			// public with this signature.
-			var _HtCt=new hyCube(2,4);
+			new hyCube(2,4);
 		}
 		public void CubeClick(object sender,EventArgs e)
 		{
-			var _HtCt=new hyCube(3,4);
+			new hyCube(3,4);
 		}
 		public void HelpClick(object sender,EventArgs e)
 		{ 
