@@ -59,21 +59,21 @@ namespace Intellisense
                 s = s.Substring(0, s.LastIndexOf('.'));
             }
             TreeNode tn = new TreeNode(s);
-            Type[] mods = asm.GetTypes();
+            Type[] types = asm.GetTypes();
             // Nested types ('+') and generic arity ('`') become extra levels, so "Foo.List`1"
             // yields List / 1.
             char[] splt = new char[] { '.', '+', '`' };
             string str;
             string[] strs;
-            foreach (Type mod in mods)
+            foreach (Type type in types)
             {
-                str = mod.ToString();
+                str = type.ToString();
                 // Only types whose full name starts with the module name and a dot are listed.
                 if (str.IndexOf(s + ".") == 0)
                 {
                     strs = str.Substring(s.Length + 1).Split(splt);
                     TreeNode typeNode = treenode(ref tn, 0, strs);
-                    MethodInfo[] methods = mod.GetMethods();
+                    MethodInfo[] methods = type.GetMethods();
                     foreach (MethodInfo method in methods)
                     {
                         str = method.ToString();
