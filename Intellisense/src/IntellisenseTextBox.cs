@@ -270,7 +270,7 @@ namespace Intellisense
         /// </summary>
         public void OpenFile(string file)
         {
-            Cursor wait = this.Cursor;
+            Cursor oldCursor = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
             sourceFile = file;
             List<string> refs = ReadReferences(sourceFile);
@@ -287,7 +287,7 @@ namespace Intellisense
             // Restores the .xml path so that SaveFile recognises it.
             sourceFile = sourceFile.Replace(".cs", ".xml");
             // The cursor is not restored if loading throws.
-            this.Cursor = wait;
+            this.Cursor = oldCursor;
         }
 
         public IntellisenseTextBox()
