@@ -196,8 +196,7 @@ namespace Intellisense
                     switch (x.NodeType)
                     {
                         case XmlNodeType.Element:
-                            String test = x.Name;
-                            switch (test)
+                            switch (x.Name)
                             {
                                 case "References":
                                     if (allrefs == null) allrefs = new List<String>();
