@@ -913,15 +913,12 @@ namespace Intellisense
             int s = this.SelectionStart;
             if (s > 1)
             {
-                string c = "";
                 char ch = '\0';
                 do
                 {
                     s -= 1;
 
-                    c = Text.Substring(s, 1);
-
-                    ch = c[0];
+                    ch = Text[s];
 
                     txt += ch;
                 } while (ch != ' ' && ch != '\n' && s > 0);
